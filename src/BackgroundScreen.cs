@@ -204,7 +204,7 @@ namespace TheCollector
 
             byte fade = TransitionAlpha;
 
-            spriteBatch.Begin(SpriteBlendMode.AlphaBlend);
+            spriteBatch.Begin(SpriteSortMode.Deferred, BlendState.AlphaBlend);
 
             // The alpha stays opaque and only the RGB values drop, so the transition fades the
             // image to black rather than to transparent.

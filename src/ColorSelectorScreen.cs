@@ -295,7 +295,7 @@ namespace TheCollector
             // The backbuffer is darkened to two thirds of the transition alpha.
             ScreenManager.FadeBackBufferToBlack(TransitionAlpha * 2 / 3);
 
-            Color color = new Color(255, 255, 255, TransitionAlpha);
+            Color color = new Color(255, 255, 255, (int)TransitionAlpha);
 
             // Draw the menu title.
             SpriteFont font = ScreenManager.Font;

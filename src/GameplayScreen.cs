@@ -287,10 +287,10 @@ namespace TheCollector
 
             // Whole-scene target. Draw renders everything here first so that the scene can be
             // drawn again through the shockwave effect.
-            rTarg = new RenderTarget2D(this.ScreenManager.GraphicsDevice, ScreenManager.GraphicsDevice.Viewport.Width, ScreenManager.GraphicsDevice.Viewport.Height, 0, SurfaceFormat.Color);
+            rTarg = new RenderTarget2D(this.ScreenManager.GraphicsDevice, ScreenManager.GraphicsDevice.Viewport.Width, ScreenManager.GraphicsDevice.Viewport.Height, false, SurfaceFormat.Color, DepthFormat.None);
 
             shockEffect = content.Load<Effect>("Shaders/Shockwave");
-            bloomTarg = new RenderTarget2D(this.ScreenManager.GraphicsDevice, 256, 256, 0, SurfaceFormat.Color);
+            bloomTarg = new RenderTarget2D(this.ScreenManager.GraphicsDevice, 256, 256, false, SurfaceFormat.Color, DepthFormat.None);
         }
 
         public override void UnloadContent()
@@ -2107,7 +2107,7 @@ namespace TheCollector
                 
                 GraphicsDevice device = ScreenManager.GraphicsDevice;
 
-                ScreenManager.GraphicsDevice.SetRenderTarget(0, rTarg);
+                ScreenManager.GraphicsDevice.SetRenderTarget(rTarg);
 
                 ScreenManager.GraphicsDevice.Clear(Color.Black);
                 spriteBatch.Begin();
@@ -2133,20 +2133,20 @@ namespace TheCollector
                     {
                         case PowerCel.collector_colors.Blue:
                             spriteBatch.Draw(blueBoxTexture, new Rectangle((int)thisPos.X, (int)thisPos.Y, 75, 45),
-                                new Color(255, 255, 255, (byte)(255)));
+                                new Color(255, 255, 255, 255));
                             break;
                         case PowerCel.collector_colors.Green:
 
                             spriteBatch.Draw(greenBoxTexture, new Rectangle((int)thisPos.X, (int)thisPos.Y, 75, 45),
-                                new Color(255, 255, 255, (byte)(255)));
+                                new Color(255, 255, 255, 255));
                             break;
                         case PowerCel.collector_colors.Red:
                             spriteBatch.Draw(redBoxTexture, new Rectangle((int)thisPos.X, (int)thisPos.Y, 75, 45),
-                                new Color(255, 255, 255, (byte)(255)));
+                                new Color(255, 255, 255, 255));
                             break;
                         case PowerCel.collector_colors.Yellow:
                             spriteBatch.Draw(yellowBoxTexture, new Rectangle((int)thisPos.X, (int)thisPos.Y, 75, 45),
-                                new Color(255, 255, 255, (byte)(255)));
+                                new Color(255, 255, 255, 255));
                             break;
                     }
 
@@ -2185,7 +2185,7 @@ namespace TheCollector
                             {
                                 if (p == players[0])
                                 {
-                                    spriteBatch.Draw(blueKeyTexture, new Vector2(p.Position.X + (16f * scale), (p.Position.Y - (80f * scale))), null, new Color(255, 255, 255, (byte)180), p.Rotation, p.Origin, p.Scale, SpriteEffects.None, 0f);
+                                    spriteBatch.Draw(blueKeyTexture, new Vector2(p.Position.X + (16f * scale), (p.Position.Y - (80f * scale))), null, new Color(255, 255, 255, 180), p.Rotation, p.Origin, p.Scale, SpriteEffects.None, 0f);
                                 }
                             }
                             break;
@@ -2196,7 +2196,7 @@ namespace TheCollector
                             {
                                 if (p == players[0])
                                 {
-                                    spriteBatch.Draw(redKeyTexture, new Vector2(p.Position.X + (16f * scale), (p.Position.Y - (80f * scale))), null, new Color(255, 255, 255, (byte)180), p.Rotation, p.Origin, p.Scale, SpriteEffects.None, 0f);
+                                    spriteBatch.Draw(redKeyTexture, new Vector2(p.Position.X + (16f * scale), (p.Position.Y - (80f * scale))), null, new Color(255, 255, 255, 180), p.Rotation, p.Origin, p.Scale, SpriteEffects.None, 0f);
                                 }
                             }
                             break;
@@ -2207,7 +2207,7 @@ namespace TheCollector
                             {
                                 if (p == players[0])
                                 {
-                                    spriteBatch.Draw(greenKeyTexture, new Vector2(p.Position.X + (16f * scale), (p.Position.Y - (80f * scale))), null, new Color(255, 255, 255, (byte)180), p.Rotation, p.Origin, p.Scale, SpriteEffects.None, 0f);
+                                    spriteBatch.Draw(greenKeyTexture, new Vector2(p.Position.X + (16f * scale), (p.Position.Y - (80f * scale))), null, new Color(255, 255, 255, 180), p.Rotation, p.Origin, p.Scale, SpriteEffects.None, 0f);
                                 }
                             }
                             break;
@@ -2218,7 +2218,7 @@ namespace TheCollector
                             {
                                 if (p == players[0])
                                 {
-                                    spriteBatch.Draw(yellowKeyTexture, new Vector2(p.Position.X + (16f * scale), (p.Position.Y - (80f * scale))), null, new Color(255, 255, 255, (byte)180), p.Rotation, p.Origin, p.Scale, SpriteEffects.None, 0f);
+                                    spriteBatch.Draw(yellowKeyTexture, new Vector2(p.Position.X + (16f * scale), (p.Position.Y - (80f * scale))), null, new Color(255, 255, 255, 180), p.Rotation, p.Origin, p.Scale, SpriteEffects.None, 0f);
                                 }
                             }
                             break;
@@ -2612,12 +2612,12 @@ namespace TheCollector
 
                 #region Shockwave Stuff
 
-                device.SetRenderTarget(0, null);
+                device.SetRenderTarget(null);
                 device.Clear(Color.Black);
                 spriteBatch.Begin();
 
                 // Not HD: the full-screen image is scaled down into the safe area.
-                if (TheCollector.HD) { spriteBatch.Draw(rTarg.GetTexture(), TheCollector.fullScreen, TheCollector.fullScreen, Color.White); } else { spriteBatch.Draw(rTarg.GetTexture(), TheCollector.safeBounds, TheCollector.fullScreen, Color.White); }
+                if (TheCollector.HD) { spriteBatch.Draw(rTarg, TheCollector.fullScreen, TheCollector.fullScreen, Color.White); } else { spriteBatch.Draw(rTarg, TheCollector.safeBounds, TheCollector.fullScreen, Color.White); }
 
                 spriteBatch.End();
                 showShockwave = false;
@@ -2633,27 +2633,18 @@ namespace TheCollector
 
 
 
-                    shockEffect.Begin();
-
-
-                    spriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Deferred, SaveStateMode.SaveState);
+                    spriteBatch.Begin(SpriteSortMode.Deferred, BlendState.AlphaBlend, null, null, null, shockEffect);
 
 
                     EffectPass pass = shockEffect.CurrentTechnique.Passes[0];
 
 
-                    pass.Begin();
+                    pass.Apply();
 
-                    if (TheCollector.HD) { spriteBatch.Draw(rTarg.GetTexture(), TheCollector.fullScreen, TheCollector.fullScreen, Color.White); } else { spriteBatch.Draw(rTarg.GetTexture(), TheCollector.safeBounds, TheCollector.fullScreen, Color.White); }
+                    if (TheCollector.HD) { spriteBatch.Draw(rTarg, TheCollector.fullScreen, TheCollector.fullScreen, Color.White); } else { spriteBatch.Draw(rTarg, TheCollector.safeBounds, TheCollector.fullScreen, Color.White); }
                     
 
-                    pass.End();
-
-
                     spriteBatch.End();
-
-
-                    shockEffect.End();
                 }
                 #endregion
 

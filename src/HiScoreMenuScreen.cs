@@ -38,7 +38,7 @@ namespace TheCollector
         /// Draw reads Count, PlayerName and Score from this object, with PlayerName and Score
         /// indexed in parallel by row.
         /// </summary>
-        HighScoreData data;
+        TheCollector.HighScoreData data;
 
         /// <summary>
         /// The constructor replaces both lists with its arguments. Either argument may be null, and
@@ -69,7 +69,7 @@ namespace TheCollector
         /// Takes the table to show and the two highlight lists, which are stored as given rather
         /// than copied.
         /// </summary>
-        public HiScoreMenuScreen(HighScoreData HighScoreData, bool canChangeMode, List<int> scoresToHighlight, List<string> namesToHighlight)
+        public HiScoreMenuScreen(TheCollector.HighScoreData HighScoreData, bool canChangeMode, List<int> scoresToHighlight, List<string> namesToHighlight)
             :base("")
         {
             _canChangeMode = canChangeMode;
@@ -228,7 +228,7 @@ namespace TheCollector
 
             // A white tint that uses TransitionAlpha as its alpha, so the background fades along
             // with the screen.
-            Color color = new Color(255, 255, 255, TransitionAlpha);
+            Color color = new Color(255, 255, 255, (int)TransitionAlpha);
 
             SpriteFont font = ScreenManager.Font;
 

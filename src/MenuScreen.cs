@@ -275,13 +275,13 @@ namespace TheCollector
             // The origin is half the text size, so (426, 80) is the centre of the title. The title
             // rises by up to 100 pixels during a transition.
             Vector2 titleOrigin = font.MeasureString(menuTitle) / 2;
-            Color titleColor = new Color(255, 255, 255, TransitionAlpha);
+            Color titleColor = new Color(255, 255, 255, (int)TransitionAlpha);
             float titleScale = 1.25f;
 
             titlePosition.Y -= transitionOffset * 100;
             // The black copy, 2 pixels lower, is drawn first as a shadow behind the white title;
             // both fade with TransitionAlpha.
-            spriteBatch.DrawString(font, menuTitle, new Vector2(titlePosition.X, titlePosition.Y + 2), new Color(0, 0, 0, TransitionAlpha),
+            spriteBatch.DrawString(font, menuTitle, new Vector2(titlePosition.X, titlePosition.Y + 2), new Color(0, 0, 0, (int)TransitionAlpha),
                 0, titleOrigin, titleScale, SpriteEffects.None, 0);
             spriteBatch.DrawString(font, menuTitle, titlePosition, titleColor, 0,
                                    titleOrigin, titleScale, SpriteEffects.None, 0);

@@ -107,7 +107,7 @@ namespace TheCollector
             base.Draw(gameTime);
             ScreenManager.FadeBackBufferToBlack(TransitionAlpha * 2 / 3);
             SpriteBatch spriteBatch = this.ScreenManager.SpriteBatch;
-            Color color = new Color(255, 255, 255, TransitionAlpha);
+            Color color = new Color(255, 255, 255, (int)TransitionAlpha);
             spriteBatch.Begin();
             spriteBatch.Draw(backgroundTexture, TheCollector.fullScreen, color);
             spriteBatch.End();

@@ -89,7 +89,7 @@ namespace TheCollector
 
             SpriteBatch spriteBatch = ScreenManager.SpriteBatch;
 
-            Color color = new Color(255, 255, 255, TransitionAlpha);
+            Color color = new Color(255, 255, 255, (int)TransitionAlpha);
 
             spriteBatch.Begin();
             spriteBatch.Draw(backgroundTexture, TheCollector.fullScreen, color);                       

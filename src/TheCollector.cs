@@ -41,6 +41,15 @@ namespace TheCollector
 
         public const int multiplayermode_EveryoneForThemself = 0;
         public const int multiplayermode_Teams = 1;
+
+        //the same values under the names gameplay reads.
+        public const int MULTIPLAYER_NONE = multiplayertype_None;
+        public const int MULTIPLAYER_COOP = multiplayertype_Coop;
+        public const int MULTIPLAYER_BATTLE = multiplayertype_Battle;
+        public const int SINGLE_TEAM = multiplayermode_ChooseColors;
+        public const int ALL_OPEN = multiplayermode_AllOpen;
+        public const int BATTLE_EFT = multiplayermode_EveryoneForThemself;
+        public const int BATTLE_TEAMS = multiplayermode_Teams;
         #endregion
 
         #region variables
@@ -1240,7 +1249,7 @@ namespace TheCollector
                     if (splashShown == false)
                     {
                         splashShown = true;
-                        DisplayHelpers.SplashScreen splash = new DisplayHelpers.SplashScreen(3f, "MenuGraphics/SplashScreen");
+                        SplashScreen splash = new SplashScreen(3f, "MenuGraphics/SplashScreen");
                         screenManager.AddScreen(splash, controllingPlayer[0]);
                     }
                 }

@@ -1,0 +1,152 @@
+using System;
+using System.Collections.Concurrent;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using Microsoft.Xna.Framework.Input;
+using Xunit;
+
+namespace TheCollector.Tests
+{
+    /// <summary>
+    /// One game for the whole run, as Program starts it, on a thread of its own (the window's
+    /// graphics context belongs to the thread that made it). Tests step it frame by frame and feed
+    /// the screen that has the focus a built InputState. Saves go to a temporary folder.
+    /// </summary>
+    public sealed class GameFixture : IDisposable
+    {
+        readonly BlockingCollection<Action> work = new BlockingCollection<Action>();
+        readonly Thread thread;
+
+        public TheCollector Game { get; private set; }
+        public ScreenManager Screens { get; private set; }
+        public string SaveFolder { get; private set; }
+
+        public GameFixture()
+        {
+            string home = Path.Combine(Path.GetTempPath(), "collector-tests-" + Guid.NewGuid().ToString("N"));
+            Environment.SetEnvironmentVariable("XDG_DATA_HOME", home);
+            SaveFolder = Path.Combine(home, "SavedGames", "TheCollector");
+
+            thread = new Thread(() => { foreach (Action action in work.GetConsumingEnumerable()) action(); });
+            thread.Start();
+            Do(() =>
+            {
+                Game = new TheCollector();
+                Screens = Game.Components.OfType<ScreenManager>().Single();
+            });
+        }
+
+        /// <summary>
+        /// Runs the action on the game's thread and waits for it.
+        /// </summary>
+        public void Do(Action action)
+        {
+            if (Thread.CurrentThread == thread)
+            {
+                action();
+                return;
+            }
+            Exception error = null;
+            using (ManualResetEventSlim done = new ManualResetEventSlim())
+            {
+                work.Add(() =>
+                {
+                    try { action(); }
+                    catch (Exception e) { error = e; }
+                    done.Set();
+                });
+                if (!done.Wait(TimeSpan.FromMinutes(2)))
+                    throw new TimeoutException("the game thread did not answer");
+            }
+            if (error != null)
+                throw new Exception("on the game thread", error);
+        }
+
+        public T Get<T>(Func<T> func)
+        {
+            T result = default(T);
+            Do(() => result = func());
+            return result;
+        }
+
+        /// <summary>
+        /// Runs whole frames, one update and one draw each, a sixtieth of a second apart.
+        /// </summary>
+        public void Frames(int count)
+        {
+            Do(() =>
+            {
+                for (int i = 0; i < count; i++)
+                {
+                    Game.ResetElapsedTime();
+                    Game.RunOneFrame();
+                }
+            });
+        }
+
+        /// <summary>
+        /// Runs frames until the condition holds; fails after the limit.
+        /// </summary>
+        public void Until(Func<bool> condition, int limit = 600)
+        {
+            for (int i = 0; i < limit; i++)
+            {
+                if (Get(condition))
+                    return;
+                Frames(1);
+            }
+            Assert.Fail("the game never reached the expected state");
+        }
+
+        /// <summary>
+        /// The screen that gets the input: the top one that is coming on or active.
+        /// </summary>
+        public GameScreen Focus
+        {
+            get
+            {
+                return Get(() => Screens.GetScreens().Reverse().FirstOrDefault(s =>
+                    !s.IsExiting && (s.ScreenState == ScreenState.TransitionOn || s.ScreenState == ScreenState.Active)));
+            }
+        }
+
+        /// <summary>
+        /// The screen with the focus sees the keys pressed on the controlling keyboard this
+        /// frame; then a frame runs.
+        /// </summary>
+        public void Press(params Keys[] keys)
+        {
+            Do(() =>
+            {
+                InputState input = new InputState();
+                input.CurrentKeyboardStates[(int)TheCollector.controllingPlayer[0]] = new KeyboardState(keys);
+                GameScreen screen = Screens.GetScreens().Reverse().First(s =>
+                    !s.IsExiting && (s.ScreenState == ScreenState.TransitionOn || s.ScreenState == ScreenState.Active));
+                screen.HandleInput(input);
+            });
+            Frames(1);
+        }
+
+        /// <summary>
+        /// Holds the keys for a number of frames.
+        /// </summary>
+        public void Hold(int frames, params Keys[] keys)
+        {
+            for (int i = 0; i < frames; i++)
+                Press(keys);
+        }
+
+        public void Dispose()
+        {
+            Do(() => Game.Dispose());
+            work.CompleteAdding();
+            thread.Join();
+        }
+    }
+
+    [CollectionDefinition("Game")]
+    public class GameCollection : ICollectionFixture<GameFixture>
+    {
+    }
+}
