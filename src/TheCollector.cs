@@ -433,7 +433,7 @@ namespace TheCollector
             }
 
             //reset the player's info to default.
-            playerName[layerIDX] = String.Format("Player {0}", layerIDX + 1);
+            playerName[layerIDX] = String.Format("Player{0}", layerIDX + 1);
             playerPic[layerIDX] = null;
 
             if (GameplayScreen.players.Count > layerIDX)

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Concurrent;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Threading;
 using Microsoft.Xna.Framework.Input;
 using Xunit;
@@ -96,7 +97,8 @@ namespace TheCollector.Tests
                     return;
                 Frames(1);
             }
-            Assert.Fail("the game never reached the expected state");
+            Assert.Fail("the game never reached the expected state; screens: " + Get(() => string.Join(", ",
+                Screens.GetScreens().Select(s => s.GetType().Name + " " + s.ScreenState + (s.IsExiting ? " exiting" : "")))));
         }
 
         /// <summary>
@@ -135,6 +137,54 @@ namespace TheCollector.Tests
         {
             for (int i = 0; i < frames; i++)
                 Press(keys);
+        }
+
+        /// <summary>
+        /// Brings the game to the main menu: through the startup the first time, afterwards as
+        /// the pause menu's Quit does.
+        /// </summary>
+        public void MainMenu()
+        {
+            if (!Get(() => TheCollector.mainMenuShown))
+            {
+                Until(() => Focus is StartupScreen);
+                Press(Keys.Enter);
+            }
+            else
+            {
+                // A frame first, so that every screen knows which one has the focus.
+                Frames(1);
+                Do(() => LoadingScreen.Load(Screens, false, new BackgroundScreen(), new MainMenuScreen()));
+            }
+            Until(() => Focus is MainMenuScreen && Focus.ScreenState == ScreenState.Active);
+        }
+
+        /// <summary>
+        /// Moves down the menu on top to the entry and selects it.
+        /// </summary>
+        public void Choose(int entry)
+        {
+            for (int i = 0; i < entry; i++)
+                Press(Keys.Down);
+            Press(Keys.Enter);
+        }
+
+        public T Top<T>() where T : GameScreen
+        {
+            return Get(() => Screens.GetScreens().OfType<T>().Last());
+        }
+
+        /// <summary>
+        /// Reads a private field of the game's own code.
+        /// </summary>
+        public static T Field<T>(object owner, string name)
+        {
+            for (Type type = owner.GetType(); ; type = type.BaseType)
+            {
+                FieldInfo field = type.GetField(name, BindingFlags.Instance | BindingFlags.NonPublic);
+                if (field != null)
+                    return (T)field.GetValue(owner);
+            }
         }
 
         public void Dispose()
