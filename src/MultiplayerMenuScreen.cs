@@ -228,6 +228,10 @@ namespace TheCollector
             // happens before the labels are rewritten.
             base.Update(gameTime, otherScreenHasFocus, coveredByOtherScreen);
 
+            // Once Back or Play has closed the screen, the choice made there stands.
+            if (IsExiting)
+                return;
+
             // Labels are rebuilt each frame from the indices so they always match the current
             // choice, for example "Game Type: < Battle >" when currentGameType is 1.
             MenuEntries[1].Text = "Game Type: < " + GameType[currentGameType] + " >";

@@ -1,0 +1,157 @@
+using System.Collections.Generic;
+using System.Linq;
+using Microsoft.Xna.Framework.Input;
+using Xunit;
+
+namespace TheCollector.Tests
+{
+    /// <summary>
+    /// Multiplayer setup, colour selection and the co-op and battle games with computer players.
+    /// </summary>
+    [Collection("Game")]
+    public class MultiplayerTests
+    {
+        readonly GameFixture game;
+
+        public MultiplayerTests(GameFixture game)
+        {
+            this.game = game;
+        }
+
+        /// <summary>
+        /// Main menu, Multiplayer, the game type and variant by Right presses, then Play Now.
+        /// </summary>
+        void Setup(int type, int variant)
+        {
+            game.MainMenu();
+            game.Choose(1);
+            Assert.IsType<MultiplayerMenuScreen>(game.Focus);
+            game.Press(Keys.Down);
+            for (int i = 0; i < type; i++)
+                game.Press(Keys.Right);
+            game.Press(Keys.Down);
+            for (int i = 0; i < variant; i++)
+                game.Press(Keys.Right);
+            game.Press(Keys.Up);
+            game.Press(Keys.Up);
+            game.Press(Keys.Enter);
+        }
+
+        /// <summary>
+        /// Player one joins and takes blue, a computer player joins seat two, then Play Now.
+        /// </summary>
+        void SelectColorsWithOneComputerPlayer()
+        {
+            game.Until(() => game.Focus is ColorSelectorScreen);
+            game.Press(Keys.A);
+            game.Press(Keys.X);
+            game.Press(Keys.Right);
+            game.Press(Keys.A);
+            game.Press(Keys.Right);
+            game.Press(Keys.A);
+            game.Until(() => game.Focus is GameplayScreen && !TheCollector.ResetGame);
+        }
+
+        string WinAndReadTitle()
+        {
+            GameplayScreen play = game.Top<GameplayScreen>();
+            game.Do(() =>
+            {
+                foreach (PowerCel cell in GameFixture.Field<List<PowerCel>>(play, "powerCels"))
+                    cell.CurrentValue = cell.FilledValue;
+            });
+            game.Until(() => game.Focus is WinMenuScreen, 900);
+            return game.Get(() => GameFixture.Field<IList<MenuEntry>>(game.Focus, "menuEntries")[0].Text);
+        }
+
+        [Fact]
+        public void SetupPicksTypeAndVariantAndBackReturnsToSinglePlay()
+        {
+            game.MainMenu();
+            game.Choose(1);
+            game.Press(Keys.Down);
+            game.Press(Keys.Right);
+            Assert.Equal(TheCollector.multiplayertype_Battle, TheCollector.CurrentMultiplayerType);
+            game.Press(Keys.Down);
+            game.Press(Keys.Right);
+            Assert.Equal(TheCollector.multiplayermode_Teams, TheCollector.CurrentBattleType);
+            game.Frames(1);
+            Assert.Equal("Battle Type: < Teams >", game.Get(() => GameFixture.Field<IList<MenuEntry>>(game.Focus, "menuEntries")[2].Text));
+            game.Press(Keys.Down);
+            game.Press(Keys.Enter);
+            Assert.Equal(TheCollector.multiplayertype_None, TheCollector.CurrentMultiplayerType);
+            game.Until(() => game.Focus is MainMenuScreen);
+        }
+
+        [Fact]
+        public void ColorSelectionNeedsPlayersAndColorsAndEscapeGoesBack()
+        {
+            Setup(0, 0);
+            game.Until(() => game.Focus is ColorSelectorScreen);
+            ColorSelectorScreen selector = (ColorSelectorScreen)game.Focus;
+            game.Press(Keys.A);
+            game.Press(Keys.Right);
+            game.Press(Keys.A);
+            game.Frames(1);
+            // Player one has no colour yet: Play Now can't be reached.
+            Assert.False(game.Get(() => GameFixture.Field<bool>(selector, "gameReady")));
+            game.Press(Keys.Right);
+            Assert.Equal(1, game.Get(() => GameFixture.Field<int>(selector, "curPlayer")));
+
+            // Two players: player one may hold two colours, and a taken colour is refused.
+            game.Press(Keys.X);
+            game.Press(Keys.Y);
+            Assert.Equal(2, TheCollector.p1Colors.Length);
+            Assert.False(game.Get(() => GameFixture.Field<bool>(selector, "blueAvailable")));
+            Assert.True(game.Get(() => GameFixture.Field<bool>(selector, "gameReady")));
+
+            // B on the computer's seat takes it off again.
+            game.Press(Keys.B);
+            Assert.False(game.Get(() => GameFixture.Field<bool>(selector, "p2Joined")));
+            game.Frames(1);
+            Assert.False(game.Get(() => GameFixture.Field<bool>(selector, "gameReady")));
+
+            game.Press(Keys.Escape);
+            game.Until(() => game.Focus is MainMenuScreen);
+        }
+
+        [Fact]
+        public void CoopChooseColorsPlaysToTheSharedWin()
+        {
+            Setup(0, 0);
+            SelectColorsWithOneComputerPlayer();
+            Assert.Equal(2, GameplayScreen.players.Count);
+            Assert.Equal("You Win!!!", WinAndReadTitle());
+            Assert.All(GameplayScreen.players, p => Assert.True(p.Win_In_A_Row_Count > 0));
+        }
+
+        [Fact]
+        public void CoopAllOpenPlaysToTheSharedWin()
+        {
+            Setup(0, 1);
+            SelectColorsWithOneComputerPlayer();
+            Assert.All(GameplayScreen.players, p => Assert.Equal(4, p.ownedColors.Length));
+            Assert.Equal("You win!!!", WinAndReadTitle());
+        }
+
+        [Fact]
+        public void BattleEveryoneForThemselfEndsWithOneWinner()
+        {
+            Setup(1, 0);
+            SelectColorsWithOneComputerPlayer();
+            Assert.Equal(2, GameplayScreen.players.Count);
+            string title = WinAndReadTitle();
+            Assert.EndsWith(" - Wins!!!", title);
+            Assert.Contains(TheCollector.playerName.Take(2), name => title.StartsWith(name));
+        }
+
+        [Fact]
+        public void BattleTeamsStartsAtOnceAndATeamWins()
+        {
+            Setup(1, 1);
+            game.Until(() => game.Focus is GameplayScreen && !TheCollector.ResetGame);
+            Assert.Equal(4, GameplayScreen.players.Count);
+            Assert.EndsWith(" - WIN!!!", WinAndReadTitle());
+        }
+    }
+}
