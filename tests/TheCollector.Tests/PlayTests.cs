@@ -51,7 +51,8 @@ namespace TheCollector.Tests
                 foreach (PowerCel cell in Cells(play))
                     cell.CurrentValue = cell.FilledValue;
             });
-            game.Until(() => game.Focus is WinMenuScreen, 900);
+            game.Until(() => game.Focus is WinMenuScreen || game.Focus is InfoMenuScreen, 900);
+            game.Frames(1);
         }
 
         [Fact]
@@ -189,6 +190,8 @@ namespace TheCollector.Tests
                 Assert.Equal(TheCollector.game_difficulty.normal, TheCollector.CurrentDifficulty);
                 Assert.Equal(score, GameplayScreen.players[0].Score);
                 Assert.Equal(4, game.Get(() => Cells(play).Count(c => c.CurrentValue == 0)));
+                Assert.Equal("BackgroundBack3", game.Get(() => GameFixture.Field<Texture2D>(play, "backgroundBackTexture").Name));
+                Assert.Contains("GuitarBeat", TheCollector.BackgroundMusic.Name);
 
                 // Retry: the score goes back to what it was when the round began.
                 FillAllCells(play);
@@ -212,6 +215,35 @@ namespace TheCollector.Tests
                 game.Press(Keys.Enter);
                 game.Until(() => game.Focus is MainMenuScreen);
                 Assert.Equal(TheCollector.game_difficulty.easy, TheCollector.CurrentDifficulty);
+            }
+            finally
+            {
+                Guide.SimulateTrialMode = trial;
+            }
+        }
+
+        [Fact]
+        public void WinningOnHardShowsTheInfoWindowWhoseContinueSavesAndGoesToTheMenu()
+        {
+            bool trial = Guide.SimulateTrialMode;
+            Guide.SimulateTrialMode = false;
+            try
+            {
+                GameplayScreen play = PlayNow();
+                game.Do(() =>
+                {
+                    TheCollector.CurrentDifficulty = TheCollector.game_difficulty.hard;
+                    TheCollector.ResetGame = true;
+                });
+                game.Until(() => !TheCollector.ResetGame);
+                string scores = System.IO.Path.Combine(game.SaveFolder, "SP.score");
+                System.DateTime written = System.IO.File.Exists(scores) ? System.IO.File.GetLastWriteTimeUtc(scores) : System.DateTime.MinValue;
+                FillAllCells(play);
+                Assert.IsType<InfoMenuScreen>(game.Focus);
+                Assert.True(GameplayScreen.players[0].beat_Solo);
+                game.Press(Keys.Enter);
+                game.Until(() => game.Focus is MainMenuScreen);
+                Assert.True(System.IO.File.GetLastWriteTimeUtc(scores) > written);
             }
             finally
             {
