@@ -121,6 +121,10 @@ namespace TheCollector.Tests
             Setup(0, 0);
             SelectColorsWithOneComputerPlayer();
             Assert.Equal(2, GameplayScreen.players.Count);
+
+            // The computer plays seat two: it moves after the charges.
+            float start = GameplayScreen.players[1].Position.X;
+            game.Until(() => System.Math.Abs(GameplayScreen.players[1].Position.X - start) > 10);
             Assert.Equal("You Win!!!", WinAndReadTitle());
             Assert.All(GameplayScreen.players, p => Assert.True(p.Win_In_A_Row_Count > 0));
         }

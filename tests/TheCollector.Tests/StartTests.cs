@@ -129,7 +129,15 @@ namespace TheCollector.Tests
             Assert.Equal("Controls2", GameFixture.Field<string>(second, "_contentName"));
             game.Press(Keys.Enter);
             game.Until(() => game.Focus is HelpScreen && game.Focus != second);
-            Assert.Equal("Controls", GameFixture.Field<string>(game.Focus, "_contentName"));
+            HelpScreen first = (HelpScreen)game.Focus;
+            Assert.Equal("Controls", GameFixture.Field<string>(first, "_contentName"));
+            game.Press(Keys.Escape);
+            game.Until(() => game.Focus is MainMenuScreen);
+
+            // Left alone, a page closes when its time is up.
+            game.Press(Keys.Enter);
+            game.Do(() => typeof(HelpScreen).GetField("_menuDuration", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(game.Focus, 0.1f));
+            game.Until(() => game.Focus is HelpScreen && GameFixture.Field<string>(game.Focus, "_contentName") == "Controls");
             game.Press(Keys.Escape);
             game.Until(() => game.Focus is MainMenuScreen);
         }
@@ -167,6 +175,32 @@ namespace TheCollector.Tests
                     TheCollector.playerName[0] = Environment.UserName;
                 });
                 game.MainMenu();
+            }
+        }
+
+        [Fact]
+        public void MenusWrapAroundAndSkipEntriesThatCantBeSelected()
+        {
+            game.MainMenu();
+            // In the trial the last entry is Buy; up from the first entry wraps to it.
+            game.Press(Keys.Up);
+            Assert.Equal(8, game.Get(() => GameFixture.Field<int>(game.Focus, "selectedEntry")));
+            game.Press(Keys.Down);
+            Assert.Equal(0, game.Get(() => GameFixture.Field<int>(game.Focus, "selectedEntry")));
+
+            // Paid, Buy can't be selected and is passed over both ways.
+            Guide.SimulateTrialMode = false;
+            try
+            {
+                game.Frames(1);
+                game.Press(Keys.Up);
+                Assert.Equal(7, game.Get(() => GameFixture.Field<int>(game.Focus, "selectedEntry")));
+                game.Press(Keys.Down);
+                Assert.Equal(0, game.Get(() => GameFixture.Field<int>(game.Focus, "selectedEntry")));
+            }
+            finally
+            {
+                Guide.SimulateTrialMode = true;
             }
         }
 
