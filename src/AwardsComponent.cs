@@ -48,8 +48,6 @@ namespace TheCollector
         public AwardsComponent(Game game)
             : base(game)
         {
-            // Drawn over the screens.
-            DrawOrder = 1000;
         }
 
         protected override void LoadContent()

@@ -1,9 +1,11 @@
 using System;
 using System.Collections.Concurrent;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Threading;
+using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Input;
 using Xunit;
 
@@ -167,6 +169,38 @@ namespace TheCollector.Tests
             for (int i = 0; i < entry; i++)
                 Press(Keys.Down);
             Press(Keys.Enter);
+        }
+
+        /// <summary>
+        /// The purchase stand-in answers paid until the result is disposed.
+        /// </summary>
+        public IDisposable Paid()
+        {
+            Guide.SimulateTrialMode = false;
+            return new Trial();
+        }
+
+        sealed class Trial : IDisposable
+        {
+            public void Dispose()
+            {
+                Guide.SimulateTrialMode = true;
+            }
+        }
+
+        /// <summary>
+        /// Fills every cell of the round in play; the win menu (and on hard the info window)
+        /// follows.
+        /// </summary>
+        public void WinRound()
+        {
+            Do(() =>
+            {
+                foreach (PowerCel cell in Field<List<PowerCel>>(Top<GameplayScreen>(), "powerCels"))
+                    cell.CurrentValue = cell.FilledValue;
+            });
+            Until(() => Focus is WinMenuScreen || Focus is InfoMenuScreen, 900);
+            Frames(1);
         }
 
         public T Top<T>() where T : GameScreen

@@ -54,13 +54,7 @@ namespace TheCollector.Tests
 
         string WinAndReadTitle()
         {
-            GameplayScreen play = game.Top<GameplayScreen>();
-            game.Do(() =>
-            {
-                foreach (PowerCel cell in GameFixture.Field<List<PowerCel>>(play, "powerCels"))
-                    cell.CurrentValue = cell.FilledValue;
-            });
-            game.Until(() => game.Focus is WinMenuScreen, 900);
+            game.WinRound();
             return game.Get(() => GameFixture.Field<IList<MenuEntry>>(game.Focus, "menuEntries")[0].Text);
         }
 

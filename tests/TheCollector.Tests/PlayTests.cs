@@ -41,20 +41,6 @@ namespace TheCollector.Tests
             return GameFixture.Field<List<PowerCel>>(play, "powerCels");
         }
 
-        /// <summary>
-        /// Fills every cell; the next frame wins the round.
-        /// </summary>
-        void FillAllCells(GameplayScreen play)
-        {
-            game.Do(() =>
-            {
-                foreach (PowerCel cell in Cells(play))
-                    cell.CurrentValue = cell.FilledValue;
-            });
-            game.Until(() => game.Focus is WinMenuScreen || game.Focus is InfoMenuScreen, 900);
-            game.Frames(1);
-        }
-
         [Fact]
         public void PlayNowMovesCatchesAndDepositsForPoints()
         {
@@ -166,14 +152,12 @@ namespace TheCollector.Tests
         [Fact]
         public void WinningPaysTheBonusAndAdvanceRetryAndQuitWork()
         {
-            bool trial = Guide.SimulateTrialMode;
-            Guide.SimulateTrialMode = false;
-            try
+            using (game.Paid())
             {
                 GameplayScreen play = PlayNow();
                 Player player = GameplayScreen.players[0];
                 int before = player.Score + player.PointsRemaining - player.PointsToDeduct;
-                FillAllCells(play);
+                game.WinRound();
                 Assert.Equal("You Win!!!", game.Get(() => GameFixture.Field<IList<MenuEntry>>(game.Focus, "menuEntries")[0].Text));
                 Assert.True(player.Score >= before + GameplayScreen.WinLevel_Value - GameplayScreen.CollideWithDebris_Value);
 
@@ -194,7 +178,7 @@ namespace TheCollector.Tests
                 Assert.Contains("GuitarBeat", TheCollector.BackgroundMusic.Name);
 
                 // Retry: the score goes back to what it was when the round began.
-                FillAllCells(play);
+                game.WinRound();
                 game.Press(Keys.Down);
                 game.Until(() => game.Focus is HiScoreMenuScreen);
                 game.Press(Keys.Enter);
@@ -205,7 +189,7 @@ namespace TheCollector.Tests
                 Assert.Equal(score, GameplayScreen.players[0].Score);
 
                 // Quit asks, then goes to the main menu.
-                FillAllCells(play);
+                game.WinRound();
                 game.Press(Keys.Down);
                 game.Until(() => game.Focus is HiScoreMenuScreen);
                 game.Press(Keys.Enter);
@@ -216,20 +200,14 @@ namespace TheCollector.Tests
                 game.Until(() => game.Focus is MainMenuScreen);
                 Assert.Equal(TheCollector.game_difficulty.easy, TheCollector.CurrentDifficulty);
             }
-            finally
-            {
-                Guide.SimulateTrialMode = trial;
-            }
         }
 
         [Fact]
         public void WinningOnHardShowsTheInfoWindowWhoseContinueSavesAndGoesToTheMenu()
         {
-            bool trial = Guide.SimulateTrialMode;
-            Guide.SimulateTrialMode = false;
-            try
+            using (game.Paid())
             {
-                GameplayScreen play = PlayNow();
+                PlayNow();
                 game.Do(() =>
                 {
                     TheCollector.CurrentDifficulty = TheCollector.game_difficulty.hard;
@@ -237,25 +215,21 @@ namespace TheCollector.Tests
                 });
                 game.Until(() => !TheCollector.ResetGame);
                 string scores = System.IO.Path.Combine(game.SaveFolder, "SP.score");
-                System.DateTime written = System.IO.File.Exists(scores) ? System.IO.File.GetLastWriteTimeUtc(scores) : System.DateTime.MinValue;
-                FillAllCells(play);
+                System.DateTime written = System.IO.File.GetLastWriteTimeUtc(scores);
+                game.WinRound();
                 Assert.IsType<InfoMenuScreen>(game.Focus);
                 Assert.True(GameplayScreen.players[0].beat_Solo);
                 game.Press(Keys.Enter);
                 game.Until(() => game.Focus is MainMenuScreen);
                 Assert.True(System.IO.File.GetLastWriteTimeUtc(scores) > written);
             }
-            finally
-            {
-                Guide.SimulateTrialMode = trial;
-            }
         }
 
         [Fact]
         public void TrialAdvanceAboveEasyOpensTheSellScreen()
         {
-            GameplayScreen play = PlayNow();
-            FillAllCells(play);
+            PlayNow();
+            game.WinRound();
             game.Choose(1);
             game.Until(() => game.Focus is SellScreen);
             Assert.True(TheCollector.ResetGame);

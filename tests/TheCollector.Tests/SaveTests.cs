@@ -121,13 +121,7 @@ namespace TheCollector.Tests
             game.Choose(0);
             game.Until(() => game.Focus is GameplayScreen && !TheCollector.ResetGame);
             DateTime written = File.GetLastWriteTimeUtc(Path.Combine(game.SaveFolder, "SP.score"));
-            GameplayScreen play = game.Top<GameplayScreen>();
-            game.Do(() =>
-            {
-                foreach (PowerCel cell in GameFixture.Field<System.Collections.Generic.List<PowerCel>>(play, "powerCels"))
-                    cell.CurrentValue = cell.FilledValue;
-            });
-            game.Until(() => game.Focus is WinMenuScreen, 900);
+            game.WinRound();
             game.Press(Keys.Down);
             game.Frames(3);
             Assert.IsType<WinMenuScreen>(game.Focus);
@@ -149,8 +143,7 @@ namespace TheCollector.Tests
             game.Frames(2);
             Assert.False(player.Achievement_HighRoller);
 
-            Guide.SimulateTrialMode = false;
-            try
+            using (game.Paid())
             {
                 game.Frames(2);
                 Assert.True(player.Achievement_HighRoller);
@@ -162,10 +155,6 @@ namespace TheCollector.Tests
                 Assert.Equal(TheCollector.playerName[0], saved.owner);
                 Assert.True(saved.entries[11].unLocked);
                 Assert.True(saved.tried_SinglePlayer);
-            }
-            finally
-            {
-                Guide.SimulateTrialMode = true;
             }
 
             // The gallery reads them back from the file.

@@ -189,18 +189,13 @@ namespace TheCollector.Tests
             Assert.Equal(0, game.Get(() => GameFixture.Field<int>(game.Focus, "selectedEntry")));
 
             // Paid, Buy can't be selected and is passed over both ways.
-            Guide.SimulateTrialMode = false;
-            try
+            using (game.Paid())
             {
                 game.Frames(1);
                 game.Press(Keys.Up);
                 Assert.Equal(7, game.Get(() => GameFixture.Field<int>(game.Focus, "selectedEntry")));
                 game.Press(Keys.Down);
                 Assert.Equal(0, game.Get(() => GameFixture.Field<int>(game.Focus, "selectedEntry")));
-            }
-            finally
-            {
-                Guide.SimulateTrialMode = true;
             }
         }
 
