@@ -149,6 +149,17 @@ namespace TheCollector.Tests
             Assert.True(player.PointsToDeduct >= GameplayScreen.CollideWithDebris_Value - 20);
         }
 
+        /// <summary>
+        /// Moving off the win menu's title saves the scores and shows the table; it is closed.
+        /// </summary>
+        void CloseSavedScores()
+        {
+            game.Press(Keys.Down);
+            game.Until(() => game.Focus is HiScoreMenuScreen);
+            game.Press(Keys.Enter);
+            game.Until(() => game.Focus is WinMenuScreen);
+        }
+
         [Fact]
         public void WinningPaysTheBonusAndAdvanceRetryAndQuitWork()
         {
@@ -161,12 +172,8 @@ namespace TheCollector.Tests
                 Assert.Equal("You Win!!!", game.Get(() => GameFixture.Field<IList<MenuEntry>>(game.Focus, "menuEntries")[0].Text));
                 Assert.True(player.Score >= before + GameplayScreen.WinLevel_Value - GameplayScreen.CollideWithDebris_Value);
 
-                // Moving off the title saves the scores and shows the table over the win menu.
                 int score = player.Score;
-                game.Press(Keys.Down);
-                game.Until(() => game.Focus is HiScoreMenuScreen);
-                game.Press(Keys.Enter);
-                game.Until(() => game.Focus is WinMenuScreen);
+                CloseSavedScores();
 
                 // Advance: the next difficulty, its background, the score kept.
                 game.Press(Keys.Enter);
@@ -179,10 +186,7 @@ namespace TheCollector.Tests
 
                 // Retry: the score goes back to what it was when the round began.
                 game.WinRound();
-                game.Press(Keys.Down);
-                game.Until(() => game.Focus is HiScoreMenuScreen);
-                game.Press(Keys.Enter);
-                game.Until(() => game.Focus is WinMenuScreen);
+                CloseSavedScores();
                 game.Choose(1);
                 game.Until(() => game.Focus is GameplayScreen && !TheCollector.ResetGame);
                 Assert.Equal(TheCollector.game_difficulty.normal, TheCollector.CurrentDifficulty);
@@ -190,10 +194,7 @@ namespace TheCollector.Tests
 
                 // Quit asks, then goes to the main menu.
                 game.WinRound();
-                game.Press(Keys.Down);
-                game.Until(() => game.Focus is HiScoreMenuScreen);
-                game.Press(Keys.Enter);
-                game.Until(() => game.Focus is WinMenuScreen);
+                CloseSavedScores();
                 game.Choose(2);
                 Assert.IsType<MessageBoxScreen>(game.Focus);
                 game.Press(Keys.Enter);
