@@ -125,20 +125,9 @@ namespace TheCollector.Tests
             {
                 InputState input = new InputState();
                 input.CurrentKeyboardStates[(int)TheCollector.controllingPlayer[0]] = new KeyboardState(keys);
-                GameScreen screen = Screens.GetScreens().Reverse().First(s =>
-                    !s.IsExiting && (s.ScreenState == ScreenState.TransitionOn || s.ScreenState == ScreenState.Active));
-                screen.HandleInput(input);
+                Focus.HandleInput(input);
             });
             Frames(1);
-        }
-
-        /// <summary>
-        /// Holds the keys for a number of frames.
-        /// </summary>
-        public void Hold(int frames, params Keys[] keys)
-        {
-            for (int i = 0; i < frames; i++)
-                Press(keys);
         }
 
         /// <summary>
