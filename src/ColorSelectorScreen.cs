@@ -173,8 +173,8 @@ namespace TheCollector
 
 
             // Once three or more seats are joined each seat may keep only one colour. This trims
-            // player 1 and player 2 back to their first pick and returns the dropped colour to the
-            // pool. In all-open mode it is skipped because there every seat holds all four codes.
+            // every player back to their first pick and returns the dropped colour to the pool. In
+            // all-open mode it is skipped because there every seat holds all four codes.
             if (numPlayers >2 && !inAllOpen)
             {
                 //Remove 2nd selection for player1
@@ -237,11 +237,71 @@ namespace TheCollector
                         }
                     }
                 }
+                //Remove 2nd selection for player3
+                if (TheCollector.p3Colors != null)
+                {
+                    if (TheCollector.p3Colors.Length == 2)
+                    {
+                        int curColor = TheCollector.p3Colors[1];
+                        int firstColor = TheCollector.p3Colors[0];
+
+                        TheCollector.p3Colors = new int[1];
+
+                        TheCollector.p3Colors[0] = firstColor;
+
+                        if (curColor == CurColor2Int(PowerCel.collector_colors.Blue))
+                        {
+                            blueAvailable = true;
+                        }
+                        else if (curColor == CurColor2Int(PowerCel.collector_colors.Red))
+                        {
+                            redAvailable = true;
+                        }
+                        else if (curColor == CurColor2Int(PowerCel.collector_colors.Yellow))
+                        {
+                            yellowAvailable = true;
+                        }
+                        else if (curColor == CurColor2Int(PowerCel.collector_colors.Green))
+                        {
+                            greenAvailable = true;
+                        }
+                    }
+                }
+                //Remove 2nd selection for player4
+                if (TheCollector.p4Colors != null)
+                {
+                    if (TheCollector.p4Colors.Length == 2)
+                    {
+                        int curColor = TheCollector.p4Colors[1];
+                        int firstColor = TheCollector.p4Colors[0];
+
+                        TheCollector.p4Colors = new int[1];
+
+                        TheCollector.p4Colors[0] = firstColor;
+
+                        if (curColor == CurColor2Int(PowerCel.collector_colors.Blue))
+                        {
+                            blueAvailable = true;
+                        }
+                        else if (curColor == CurColor2Int(PowerCel.collector_colors.Red))
+                        {
+                            redAvailable = true;
+                        }
+                        else if (curColor == CurColor2Int(PowerCel.collector_colors.Yellow))
+                        {
+                            yellowAvailable = true;
+                        }
+                        else if (curColor == CurColor2Int(PowerCel.collector_colors.Green))
+                        {
+                            greenAvailable = true;
+                        }
+                    }
+                }
             }
 
             // The game is ready only with at least two joined seats. Player 1 must hold a colour.
-            // Every seat not flagged as CPU must also hold one, even if it has not joined. CPU
-            // seats are exempt because their colours are drawn at random when Play is pressed.
+            // Every joined seat not flagged as CPU must also hold one. CPU seats are exempt because
+            // their colours are drawn at random when Play is pressed.
             if (numPlayers > 1)
             {
                 gameReady = true;
@@ -249,15 +309,15 @@ namespace TheCollector
                 {
                     gameReady = false;
                 }
-                if (!p2CPU && TheCollector.p2Colors == null)
+                if (p2Joined && !p2CPU && TheCollector.p2Colors == null)
                 {
                     gameReady = false;
                 }
-                if (!p3CPU && TheCollector.p3Colors == null)
+                if (p3Joined && !p3CPU && TheCollector.p3Colors == null)
                 {
                     gameReady = false;
                 }
-                if (!p4CPU && TheCollector.p4Colors == null)
+                if (p4Joined && !p4CPU && TheCollector.p4Colors == null)
                 {
                     gameReady = false;
                 }
@@ -1180,9 +1240,11 @@ namespace TheCollector
                             //Sets colors of CPU players on multiple color version
                             if (TheCollector.p1Colors.Length == 2)
                             {
-                                if (p2Joined && p2CPU)
+                                // Only one other seat can be joined while player 1 holds
+                                // two colours; that seat is the CPU seat whose colours are drawn.
+                                if ((p2Joined && p2CPU) || (p3Joined && p3CPU) || (p4Joined && p4CPU))
                                 {
-                                    TheCollector.p2Colors = new int[2];
+                                    int[] cpuColors = new int[2];
                                     avail = false;
                                     // numFound doubles as the write index. The first free colour
                                     // goes to slot 0 and the second to slot 1. The loop ends once
@@ -1202,7 +1264,7 @@ namespace TheCollector
 
                                                     if (blueAvailable)
                                                     {
-                                                        TheCollector.p2Colors[numFound] = CurColor2Int(PowerCel.collector_colors.Blue);
+                                                        cpuColors[numFound] = CurColor2Int(PowerCel.collector_colors.Blue);
                                                         blueAvailable = false;
                                                         numFound++;
                                                     }
@@ -1215,7 +1277,7 @@ namespace TheCollector
                                                 
                                                     if (redAvailable)
                                                     {
-                                                        TheCollector.p2Colors[numFound] = CurColor2Int(PowerCel.collector_colors.Red);
+                                                        cpuColors[numFound] = CurColor2Int(PowerCel.collector_colors.Red);
                                                         redAvailable = false;
                                                         numFound++;
                                                     }
@@ -1229,7 +1291,7 @@ namespace TheCollector
 
                                                     if (greenAvailable)
                                                     {
-                                                        TheCollector.p2Colors[numFound] = CurColor2Int(PowerCel.collector_colors.Green);
+                                                        cpuColors[numFound] = CurColor2Int(PowerCel.collector_colors.Green);
                                                         greenAvailable = false;
                                                         numFound++;
                                                     }
@@ -1243,7 +1305,7 @@ namespace TheCollector
 
                                                     if (yellowAvailable)
                                                     {
-                                                        TheCollector.p2Colors[numFound] = CurColor2Int(PowerCel.collector_colors.Yellow);
+                                                        cpuColors[numFound] = CurColor2Int(PowerCel.collector_colors.Yellow);
                                                         yellowAvailable = false;
                                                         numFound++;
                                                     }
@@ -1259,6 +1321,13 @@ namespace TheCollector
                                         }
 
                                     }
+
+                                    if (p2Joined && p2CPU)
+                                        TheCollector.p2Colors = cpuColors;
+                                    else if (p3Joined && p3CPU)
+                                        TheCollector.p3Colors = cpuColors;
+                                    else
+                                        TheCollector.p4Colors = cpuColors;
 
                                 }
                             }

@@ -298,6 +298,9 @@ namespace TheCollector
             // Unloads the shared static manager, which also drops any assets that other holders of
             // it have loaded.
             content.Unload();
+            spriteBatch.Dispose();
+            rTarg.Dispose();
+            bloomTarg.Dispose();
         }
 
         /// <summary>
@@ -1182,6 +1185,7 @@ namespace TheCollector
                             if (particleSystems[i].particles.Count <= 0)
                             {
                                 particleSystems.RemoveAt(i);
+                                i--;
                             }
                         }
 
@@ -1746,8 +1750,29 @@ namespace TheCollector
                                             if (j == 2 || j == 3)
                                             {
                                                 cp.WINNER = true;
+                                                cp.Win_In_A_Row_Count += 1;
+                                                if (TheCollector.CurrentDifficulty == TheCollector.game_difficulty.hard)
+                                                {
+                                                    if (!cp.beat_Battle)
+                                                    {
+                                                        cp.beat_Battle = true;
+                                                        if (TheCollector.CanPlayerSave(TheCollector.controllingPlayer[0]))
+                                                        {
+                                                            TheCollector.AwardsSaveRequested = true;
+                                                        }
+                                                    }
+                                                }
                                             }
 
+                                        }
+                                        //stop vibrations
+                                        for (j = 0; j < 4; j++)
+                                        {
+                                            GamePad.SetVibration(TheCollector.controllingPlayer[j], 0, 0);
+                                        }
+                                        if (TheCollector.MusicON)
+                                        {
+                                            MediaPlayer.Pause();
                                         }
                                         if (TheCollector.SoundON)
                                         {
@@ -1816,9 +1841,9 @@ namespace TheCollector
                                         cp.Win_In_A_Row_Count += 1;
                                         if (TheCollector.CurrentDifficulty == TheCollector.game_difficulty.hard)
                                         {
-                                            if (!players[0].beat_Coop)
+                                            if (!cp.beat_Coop)
                                             {
-                                                players[0].beat_Coop = true;
+                                                cp.beat_Coop = true;
                                                 if (TheCollector.CanPlayerSave(TheCollector.controllingPlayer[0]))
                                                 {
                                                     TheCollector.AwardsSaveRequested = true;
@@ -1938,20 +1963,20 @@ namespace TheCollector
                                     }
                                 }
 
-                                //updates bonusing 
-                                //updates points remaining are subtracting for display
-                                foreach (PointNotification cn in pointNotifications)
-                                {
-                                    //clean up points
-                                    if (!cn.active)
-                                    {
-                                        pointNotifications.Remove(cn);
-                                        break;
-                                    }
-                                    cn.Update(elapsedTime);
-                                }
-
                             }
+                        }
+
+                        //updates bonusing 
+                        //updates points remaining are subtracting for display
+                        foreach (PointNotification cn in pointNotifications)
+                        {
+                            //clean up points
+                            if (!cn.active)
+                            {
+                                pointNotifications.Remove(cn);
+                                break;
+                            }
+                            cn.Update(elapsedTime);
                         }
 
                         TheCollector.SetPresence(GamerPresenceMode.WaitingForPlayers);
@@ -3110,7 +3135,7 @@ namespace TheCollector
                             p1 = new PowerCel();
                             p1.Position = vectors[0];
                             p1.homePosition = p1.Position;
-                            p1.moveLeft = (random.Next(0, 2) > 1) ? true : false;
+                            p1.moveLeft = (random.Next(0, 2) > 0) ? true : false;
                             p1.Origin = new Vector2();
                             p1.CurrentColor = PowerCel.collector_colors.Green;
                             p1.FilledValue = setCelFilledValue();
@@ -3126,7 +3151,7 @@ namespace TheCollector
                             p1 = new PowerCel();
                             p1.Position = vectors[1];
                             p1.homePosition = p1.Position;
-                            p1.moveLeft = (random.Next(0, 2) > 1) ? true : false;
+                            p1.moveLeft = (random.Next(0, 2) > 0) ? true : false;
                             p1.Origin = new Vector2();
                             p1.CurrentColor = PowerCel.collector_colors.Red;
                             p1.FilledValue = setCelFilledValue();
@@ -3142,7 +3167,7 @@ namespace TheCollector
                             p1 = new PowerCel();
                             p1.Position = vectors[2];
                             p1.homePosition = p1.Position;
-                            p1.moveLeft = (random.Next(0, 2) > 1) ? true : false;
+                            p1.moveLeft = (random.Next(0, 2) > 0) ? true : false;
                             p1.Origin = new Vector2();
                             p1.CurrentColor = PowerCel.collector_colors.Blue;
                             p1.FilledValue = setCelFilledValue();
@@ -3158,7 +3183,7 @@ namespace TheCollector
                             p1 = new PowerCel();
                             p1.Position = vectors[3];
                             p1.homePosition = p1.Position;
-                            p1.moveLeft = (random.Next(0, 2) > 1) ? true : false;
+                            p1.moveLeft = (random.Next(0, 2) > 0) ? true : false;
                             p1.Origin = new Vector2();
                             p1.CurrentColor = PowerCel.collector_colors.Yellow;
                             p1.FilledValue = setCelFilledValue();

@@ -167,6 +167,8 @@ namespace TheCollector
             }
             else
             {
+                // Removed first, so the header keeps the one handler the constructor added.
+                modeEntry.Selected -= OnCancel;
                 modeEntry.Selected += OnCancel;
             }
 

@@ -94,9 +94,10 @@ namespace TheCollector
                 {
                     // Steps upward, wrapping from the first entry to the last, until it lands on a
                     // selectable entry. Example with four entries where entry 3 is not selectable:
-                    // from 0 it goes to 3, skips it, and stops at 2.
+                    // from 0 it goes to 3, skips it, and stops at 2. With none selectable it
+                    // stops after one full turn, back where it began.
                     bool foundone = false;
-                    while (!foundone)
+                    for (int steps = 0; !foundone && steps < menuEntries.Count; steps++)
                     {
                         selectedEntry--;
 
@@ -114,7 +115,7 @@ namespace TheCollector
                 if (input.MenuDown)
                 {
                     bool foundone = false;
-                    while (!foundone)
+                    for (int steps = 0; !foundone && steps < menuEntries.Count; steps++)
                     {
                         // Runs the same search downward, wrapping past the last entry back to 0.
                         selectedEntry++;

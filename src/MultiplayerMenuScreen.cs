@@ -260,6 +260,8 @@ namespace TheCollector
         /// </summary>
         protected override void OnCancel()
         {
+            // Leaves for solo play, as the Back entry does.
+            TheCollector.CurrentMultiplayerType = -1;
             ExitScreen();
         }
 

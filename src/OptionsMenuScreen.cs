@@ -303,7 +303,11 @@ namespace TheCollector
 
                 // Later restarts happen only when this screen was opened with menu music allowed.
                 if(_menuMusic)
-                MediaPlayer.Play(TheCollector.BackgroundMusic);
+                {
+                    MediaPlayer.Play(TheCollector.BackgroundMusic);
+                    TheCollector.MusicReady = true;
+                    TheCollector.MusicPlaying = true;
+                }
             }
             else
             {

@@ -175,24 +175,23 @@ namespace TheCollector
                         break;
                     case particleSystemType.impact_small:
                         particle.Speed += (float)rand.NextDouble();
-                        // 360 / count is integer division: with 25 particles the step is 14, so
-                        // particle 3 heads at 42 radians. The step is 6 for 55 particles and 1 for
-                        // 204 or 235.
-                        particle.Rotation += i * (360 / count);
+                        // The headings are spread evenly round the full circle: with 25 particles
+                        // each one turns a further 2π / 25 radians.
+                        particle.Rotation += i * (MathHelper.TwoPi / count);
                         break;
                     case particleSystemType.explosion_large:
                         particle.Speed += (float)rand.NextDouble();
-                        particle.Rotation += i * (360 / count);
+                        particle.Rotation += i * (MathHelper.TwoPi / count);
                         break;
                     case particleSystemType.bomb_small:
                         particle.Speed += (float)rand.NextDouble();
-                        particle.Rotation += i * (360 / count);
+                        particle.Rotation += i * (MathHelper.TwoPi / count);
                         break;
                     case particleSystemType.boss_beam:
                         // This parses as (i * NextDouble) % 2, which lies below 2, so each beam
                         // particle's speed is from 2 up to just under 4.
                         particle.Speed += i*(float)rand.NextDouble() % 2;
-                        particle.Rotation += i * (360 / count);
+                        particle.Rotation += i * (MathHelper.TwoPi / count);
                         break;
                 }
                 
@@ -204,9 +203,9 @@ namespace TheCollector
         {
             for (int i = 0; i < particles.Count; i++)
             {
-                // Computed from MaxLifetime over Age before this frame's increment, so it changes
-                // as the particle ages.
-                byte particleTransparentcy = (byte)(255.0f * (MaxLifetime / particles[i].Age));
+                // Computed from the life left before this frame's increment, so the particle
+                // fades from opaque towards clear as it ages.
+                byte particleTransparentcy = (byte)(255.0f * ((MaxLifetime - particles[i].Age) / MaxLifetime));
                 byte particleR = 255;
                 byte particleG = 255;
                 byte particleB = 255;
@@ -241,9 +240,10 @@ namespace TheCollector
                             particles[i].Speed -= .001f;
                         }
                         particles[i].color = new Color(particleR, particleG, particleB, particleTransparentcy);
-                        // Truncating to byte makes the scale step down in whole numbers: with a
-                        // lifetime of 140 it is 2 at age 7 and 0 from age 15 on.
-                        particles[i].scale = (byte)(0.1f * (MaxLifetime / particles[i].Age));
+                        // The scale shrinks as the particle ages: with a lifetime of 140 it is 2
+                        // at age 7, 1 at age 14 and 0.1 at the end. The clamp below caps the
+                        // first frames, infinite at age 0.
+                        particles[i].scale = 0.1f * (MaxLifetime / particles[i].Age);
                         break;
                     case particleSystemType.explosion_large:
                         if (particles[i].Speed > 0)
@@ -251,9 +251,9 @@ namespace TheCollector
                             particles[i].Speed -= .01f;
                         }
                         particles[i].color = new Color(particleR, particleG, particleB, particleTransparentcy);
-                        // With a lifetime of 140, the scale is 10 at age 28, 9 at age 29 and 2 at
-                        // age 140. Larger early values are capped by the clamp below.
-                        particles[i].scale = (byte)(2.0f * (MaxLifetime / particles[i].Age));
+                        // With a lifetime of 140, the scale is 10 at age 28 and 2 at age 140.
+                        // Larger early values, infinite at age 0, are capped by the clamp below.
+                        particles[i].scale = 2.0f * (MaxLifetime / particles[i].Age);
                         break;
                     case particleSystemType.bomb_small:
                         if (particles[i].Speed > 0)

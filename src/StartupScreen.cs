@@ -130,15 +130,15 @@ namespace TheCollector
             }
             if (foundValidInput)
             { 
-                // Swaps the pressed pad into slot 0 and puts PlayerIndex.One where that pad was;
-                // e.g. [One, Two, Three, Four] with pad Three pressed becomes [Three, Two, One,
-                // Four].
+                // Swaps the pressed pad into slot 0 and puts the pad from slot 0 where that pad
+                // was; e.g. [One, Two, Three, Four] with pad Three pressed becomes [Three, Two,
+                // One, Four].
                 for (int i = 0; i < 4; i++)
                 {
                     if (TheCollector.controllingPlayer[i] == playerIndex)
                     {                                    
+                        TheCollector.controllingPlayer[i] = TheCollector.controllingPlayer[0];
                         TheCollector.controllingPlayer[0] = playerIndex;
-                        TheCollector.controllingPlayer[i] = PlayerIndex.One;
                         break;
                     }
 					                   

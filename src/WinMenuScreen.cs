@@ -94,6 +94,9 @@ namespace TheCollector
         /// </summary>
         void QuitMessageBoxAccepted(object sender, EventArgs e)
         {
+            // Only a confirmed quit sets the difficulty back to easy and requests a reset.
+            TheCollector.CurrentDifficulty = TheCollector.game_difficulty.easy;
+            TheCollector.ResetGame = true;
             ExitScreen();
             ScreenManager.AddScreen(new BackgroundScreen("MenuGraphics/background"), TheCollector.controllingPlayer[0]);
             ScreenManager.AddScreen(new MainMenuScreen(), TheCollector.controllingPlayer[0]);
@@ -146,10 +149,6 @@ namespace TheCollector
             MessageBoxScreen quitMessageBox = new MessageBoxScreen("Return to the main menu?");
             quitMessageBox.Accepted += QuitMessageBoxAccepted;
             ScreenManager.AddScreen(quitMessageBox, TheCollector.controllingPlayer[0]);
-            // These run as soon as the box opens, before the player answers, so the difficulty is
-            // easy and a reset is requested even if the box is then cancelled.
-            TheCollector.CurrentDifficulty = TheCollector.game_difficulty.easy;
-            TheCollector.ResetGame = true;
         }
 
 

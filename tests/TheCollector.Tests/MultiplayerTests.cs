@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
+using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Input;
 using Xunit;
 
@@ -52,6 +53,27 @@ namespace TheCollector.Tests
             game.Until(() => game.Focus is GameplayScreen && !TheCollector.ResetGame);
         }
 
+        /// <summary>
+        /// The colour selector gets input with pads plugged in on seats three and four, seat three
+        /// holding the buttons, and the keys pressed; then a frame runs. An input with the pads
+        /// alone comes first, as the selector reads which pads are in after the buttons.
+        /// </summary>
+        void Pads(ColorSelectorScreen selector, Buttons buttons, params Keys[] keys)
+        {
+            game.Do(() =>
+            {
+                for (int i = 0; i < 2; i++)
+                {
+                    InputState input = new InputState();
+                    input.CurrentKeyboardStates[0] = new KeyboardState(i == 0 ? new Keys[0] : keys);
+                    input.CurrentGamePadStates[2] = new GamePadState(Vector2.Zero, Vector2.Zero, 0, 0, i == 0 ? 0 : buttons);
+                    input.CurrentGamePadStates[3] = new GamePadState(Vector2.Zero, Vector2.Zero, 0, 0, (Buttons)0);
+                    selector.HandleInput(input);
+                }
+            });
+            game.Frames(1);
+        }
+
         string WinAndReadTitle()
         {
             game.WinRound();
@@ -73,6 +95,15 @@ namespace TheCollector.Tests
             Assert.Equal("Battle Type: < Teams >", game.Get(() => GameFixture.Field<IList<MenuEntry>>(game.Focus, "menuEntries")[2].Text));
             game.Press(Keys.Down);
             game.Press(Keys.Enter);
+            Assert.Equal(TheCollector.multiplayertype_None, TheCollector.CurrentMultiplayerType);
+            game.Until(() => game.Focus is MainMenuScreen);
+
+            // Escape leaves for single play too.
+            game.Press(Keys.Enter);
+            game.Until(() => game.Focus is MultiplayerMenuScreen);
+            game.Press(Keys.Down);
+            game.Press(Keys.Right);
+            game.Press(Keys.Escape);
             Assert.Equal(TheCollector.multiplayertype_None, TheCollector.CurrentMultiplayerType);
             game.Until(() => game.Focus is MainMenuScreen);
         }
@@ -107,6 +138,55 @@ namespace TheCollector.Tests
 
             game.Press(Keys.Escape);
             game.Until(() => game.Focus is MainMenuScreen);
+        }
+
+        [Fact]
+        public void PadsJoinTheirOwnSeatsAndAThirdSeatLeavesEachOneColour()
+        {
+            Setup(0, 0);
+            game.Until(() => game.Focus is ColorSelectorScreen);
+            ColorSelectorScreen selector = (ColorSelectorScreen)game.Focus;
+            game.Press(Keys.A);
+            game.Press(Keys.A);
+            Assert.Equal(new[] { 3 }, TheCollector.p1Colors);
+
+            // Seat three's pad joins and takes blue and yellow; seat four's pad is in but never
+            // joins, and two seats with colours are ready.
+            Pads(selector, Buttons.A);
+            Pads(selector, Buttons.X);
+            Pads(selector, Buttons.Y);
+            Assert.Equal(new[] { 1, 4 }, TheCollector.p3Colors);
+            Assert.True(game.Get(() => GameFixture.Field<bool>(selector, "gameReady")));
+
+            // A computer on seat two makes three seats: seat three gives yellow back.
+            game.Press(Keys.Right);
+            game.Press(Keys.A);
+            Assert.Equal(new[] { 1 }, TheCollector.p3Colors);
+            Assert.True(game.Get(() => GameFixture.Field<bool>(selector, "yellowAvailable")));
+
+            game.Press(Keys.Right);
+            Pads(selector, 0, Keys.A);
+            game.Until(() => game.Focus is GameplayScreen && !TheCollector.ResetGame);
+            Assert.Equal(3, GameplayScreen.players.Count);
+            Assert.Equal(3, GameplayScreen.players.SelectMany(p => p.ownedColors).Distinct().Count());
+        }
+
+        [Fact]
+        public void AComputerOnAnySeatGetsTheTwoColoursPlayerOneLeft()
+        {
+            Setup(0, 0);
+            game.Until(() => game.Focus is ColorSelectorScreen);
+            game.Press(Keys.A);
+            game.Press(Keys.X);
+            game.Press(Keys.Y);
+            game.Press(Keys.Down);
+            game.Press(Keys.A);
+            game.Press(Keys.Right);
+            game.Press(Keys.Right);
+            game.Press(Keys.A);
+            game.Until(() => game.Focus is GameplayScreen && !TheCollector.ResetGame);
+            Assert.Equal(2, GameplayScreen.players.Count);
+            Assert.Equal(4, GameplayScreen.players.SelectMany(p => p.ownedColors).Distinct().Count());
         }
 
         [Fact]

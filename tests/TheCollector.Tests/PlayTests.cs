@@ -192,15 +192,40 @@ namespace TheCollector.Tests
                 Assert.Equal(TheCollector.game_difficulty.normal, TheCollector.CurrentDifficulty);
                 Assert.Equal(score, GameplayScreen.players[0].Score);
 
-                // Quit asks, then goes to the main menu.
+                // Quit asks; No keeps the round as it was, Yes goes to the main menu.
                 game.WinRound();
                 CloseSavedScores();
                 game.Choose(2);
+                Assert.IsType<MessageBoxScreen>(game.Focus);
+                game.Press(Keys.Escape);
+                game.Until(() => game.Focus is WinMenuScreen);
+                Assert.Equal(TheCollector.game_difficulty.normal, TheCollector.CurrentDifficulty);
+                Assert.False(TheCollector.ResetGame);
+                game.Press(Keys.Enter);
                 Assert.IsType<MessageBoxScreen>(game.Focus);
                 game.Press(Keys.Enter);
                 game.Until(() => game.Focus is MainMenuScreen);
                 Assert.Equal(TheCollector.game_difficulty.easy, TheCollector.CurrentDifficulty);
             }
+        }
+
+        [Fact]
+        public void ParticlesFadeAndShrinkAsTheyAge()
+        {
+            ParticleSystem poof = new ParticleSystem(Vector2.Zero, ParticleSystem.particleSystemType.poof);
+            List<byte> alphas = new List<byte>();
+            for (int i = 0; i < 30; i++)
+            {
+                poof.Update();
+                alphas.Add(poof.particles[0].color.A);
+            }
+            Assert.Equal(alphas.OrderByDescending(a => a), alphas);
+            Assert.True(alphas[29] < 128);
+
+            ParticleSystem impact = new ParticleSystem(Vector2.Zero, ParticleSystem.particleSystemType.impact_small);
+            for (int i = 0; i < 20; i++)
+                impact.Update();
+            Assert.InRange(impact.particles[0].scale, 0.5f, 1f);
         }
 
         [Fact]

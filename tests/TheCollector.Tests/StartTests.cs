@@ -157,12 +157,14 @@ namespace TheCollector.Tests
                 game.Screens.AddScreen(note, PlayerIndex.One);
                 InputState input = new InputState();
                 input.CurrentGamePadStates[1] = new GamePadState(Vector2.Zero, Vector2.Zero, 0, 0, Buttons.A);
+                // Held over two frames, the pad keeps its seat.
+                note.HandleInput(input);
                 note.HandleInput(input);
             });
             game.Frames(1);
             try
             {
-                Assert.Equal(PlayerIndex.Two, TheCollector.controllingPlayer[0]);
+                Assert.Equal(new[] { PlayerIndex.Two, PlayerIndex.One }, TheCollector.controllingPlayer.Take(2));
                 Assert.NotNull(Gamer.SignedInGamers[PlayerIndex.Two]);
                 Assert.Equal(Gamer.SignedInGamers[PlayerIndex.Two].Gamertag, TheCollector.playerName[0]);
             }
