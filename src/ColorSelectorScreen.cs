@@ -101,7 +101,7 @@ namespace TheCollector
             playerSelector = content.Load<Texture2D>("ColorSelectorMenu/PlayerSelector");
 
             //Check if All OPEN is on
-            if (TheCollector.CurrentCoopType == 1 && TheCollector.CurrentMultiplayerType == 0)
+            if (TheCollector.CurrentCoopType == TheCollector.multiplayermode_AllOpen && TheCollector.CurrentMultiplayerType == TheCollector.multiplayertype_Coop)
             {
                 inAllOpen = true;
             }

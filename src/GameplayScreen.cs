@@ -329,7 +329,7 @@ namespace TheCollector
                         // co-op and battle, harder difficulty means more rocks but fewer items.
                         switch (TheCollector.CurrentMultiplayerType)
                         {
-                            case TheCollector.MULTIPLAYER_NONE:
+                            case TheCollector.multiplayertype_None:
 
                                 switch (TheCollector.CurrentDifficulty)
                                 {
@@ -348,7 +348,7 @@ namespace TheCollector
                                         break;
                                 }
                                 break;
-                            case TheCollector.MULTIPLAYER_COOP:
+                            case TheCollector.multiplayertype_Coop:
                                 switch (TheCollector.CurrentDifficulty)
                                 {
                                     case TheCollector.game_difficulty.easy:
@@ -366,7 +366,7 @@ namespace TheCollector
                                         break;
                                 }
                                 break;
-                            case TheCollector.MULTIPLAYER_BATTLE:
+                            case TheCollector.multiplayertype_Battle:
                                 switch (TheCollector.CurrentDifficulty)
                                 {
                                     case TheCollector.game_difficulty.easy:
@@ -658,11 +658,11 @@ namespace TheCollector
                             // Values 8 to 11 are specials for multiplayer only. Type 12 only in
                             // battle. Type 13, the colour swap, only when an extra 1 to 99 roll is
                             // above 80, which is 19 in 99.
-                            if (TheCollector.CurrentMultiplayerType != TheCollector.MULTIPLAYER_NONE)
+                            if (TheCollector.CurrentMultiplayerType != TheCollector.multiplayertype_None)
                             {
                                 if (i == 8)
                                 {
-                                    if (TheCollector.CurrentMultiplayerType != TheCollector.MULTIPLAYER_COOP)
+                                    if (TheCollector.CurrentMultiplayerType != TheCollector.multiplayertype_Coop)
                                     {
                                         p.powerupType = 12;
                                         p.fallSpeed = 1;
@@ -1449,7 +1449,7 @@ namespace TheCollector
                         }
 
                         //Check if fully charged
-                        if (TheCollector.CurrentMultiplayerType == TheCollector.MULTIPLAYER_NONE)
+                        if (TheCollector.CurrentMultiplayerType == TheCollector.multiplayertype_None)
                         {
                             // Solo wins only when every cell is full.
                             if (filledCount == powerCels.Count)
@@ -1504,9 +1504,9 @@ namespace TheCollector
                                 }
                             }
                         }
-                        if (TheCollector.CurrentMultiplayerType == TheCollector.MULTIPLAYER_BATTLE)
+                        if (TheCollector.CurrentMultiplayerType == TheCollector.multiplayertype_Battle)
                         {
-                            if (TheCollector.CurrentBattleType == TheCollector.BATTLE_EFT)
+                            if (TheCollector.CurrentBattleType == TheCollector.multiplayermode_EveryoneForThemself)
                             {
                                 if (players.Count > 0)
                                 {
@@ -1664,7 +1664,7 @@ namespace TheCollector
                             // Team battle: slots 0 and 1 are team 1, and slots 2 and 3 are team 2.
                             // The colours of slot 0 and slot 3 stand for each team. This needs
                             // four players.
-                            if (TheCollector.CurrentBattleType == TheCollector.BATTLE_TEAMS)
+                            if (TheCollector.CurrentBattleType == TheCollector.multiplayermode_Teams)
                             {
                                 if (filledCount >= 2)
                                 {
@@ -1789,9 +1789,9 @@ namespace TheCollector
                         }
 
                         // Co-op wins when every cell is full, and all players share the win.
-                        if (TheCollector.CurrentMultiplayerType == TheCollector.MULTIPLAYER_COOP)
+                        if (TheCollector.CurrentMultiplayerType == TheCollector.multiplayertype_Coop)
                         {
-                            if (TheCollector.CurrentCoopType == TheCollector.SINGLE_TEAM)
+                            if (TheCollector.CurrentCoopType == TheCollector.multiplayermode_ChooseColors)
                             {
                                 if (filledCount == powerCels.Count)
                                 {
@@ -1830,7 +1830,7 @@ namespace TheCollector
                                 }
                             }
 
-                            if (TheCollector.CurrentCoopType == TheCollector.ALL_OPEN)
+                            if (TheCollector.CurrentCoopType == TheCollector.multiplayermode_AllOpen)
                             {
                                 if (filledCount == powerCels.Count)
                                 {
@@ -1988,7 +1988,7 @@ namespace TheCollector
                             inMenu = true;
                             switch (TheCollector.CurrentMultiplayerType)
                             {
-                                case TheCollector.MULTIPLAYER_NONE:
+                                case TheCollector.multiplayertype_None:
                                     ScreenManager.AddScreen(new WinMenuScreen("You Win!!!"), TheCollector.controllingPlayer[0]);
                                     if (TheCollector.CurrentDifficulty == TheCollector.game_difficulty.hard)
                                     {
@@ -1996,8 +1996,8 @@ namespace TheCollector
                                         TheCollector.SetPresence(GamerPresenceMode.WonTheGame);
                                     }
                                     break;
-                                case TheCollector.MULTIPLAYER_COOP:
-                                    if (TheCollector.CurrentCoopType == TheCollector.SINGLE_TEAM)
+                                case TheCollector.multiplayertype_Coop:
+                                    if (TheCollector.CurrentCoopType == TheCollector.multiplayermode_ChooseColors)
                                     {
                                         ScreenManager.AddScreen(new WinMenuScreen("You Win!!!"), TheCollector.controllingPlayer[0]);
                                         if (TheCollector.CurrentDifficulty == TheCollector.game_difficulty.hard)
@@ -2016,8 +2016,8 @@ namespace TheCollector
                                         }
                                     }
                                     break;
-                                case TheCollector.MULTIPLAYER_BATTLE:
-                                    if (TheCollector.CurrentBattleType == TheCollector.BATTLE_EFT)
+                                case TheCollector.multiplayertype_Battle:
+                                    if (TheCollector.CurrentBattleType == TheCollector.multiplayermode_EveryoneForThemself)
                                     {
                                         ScreenManager.AddScreen(new WinMenuScreen(winName + " - Wins!!!"), TheCollector.controllingPlayer[0]);
                                         if (TheCollector.CurrentDifficulty == TheCollector.game_difficulty.hard)
@@ -2074,15 +2074,15 @@ namespace TheCollector
                 }
 
                 //while playing
-                if (TheCollector.CurrentMultiplayerType == TheCollector.MULTIPLAYER_NONE)
+                if (TheCollector.CurrentMultiplayerType == TheCollector.multiplayertype_None)
                 {
                     TheCollector.SetPresence(GamerPresenceMode.SinglePlayer);
                 }
-                else if (TheCollector.CurrentMultiplayerType == TheCollector.MULTIPLAYER_COOP)
+                else if (TheCollector.CurrentMultiplayerType == TheCollector.multiplayertype_Coop)
                 {
                     TheCollector.SetPresence(GamerPresenceMode.LocalCoOp);
                 }
-                else if (TheCollector.CurrentMultiplayerType == TheCollector.MULTIPLAYER_BATTLE)
+                else if (TheCollector.CurrentMultiplayerType == TheCollector.multiplayertype_Battle)
                 {
                     TheCollector.SetPresence(GamerPresenceMode.LocalVersus);
                 }
@@ -2317,7 +2317,7 @@ namespace TheCollector
                     switch (i)
                     {
                         case 0:
-                            if (TheCollector.CurrentMultiplayerType != TheCollector.MULTIPLAYER_NONE)
+                            if (TheCollector.CurrentMultiplayerType != TheCollector.multiplayertype_None)
                             {
                                 spriteBatch.Draw((TheCollector.playerPic[0] == null ? Player1_Pointer_Texture : TheCollector.playerPic[0]),
                                     new Vector2(p.Position.X, p.Position.Y - (64f * scale)), null, Color.White, 0, p.Origin,
@@ -2804,7 +2804,7 @@ namespace TheCollector
             //set objects
             switch (TheCollector.CurrentMultiplayerType)
             {
-                case TheCollector.MULTIPLAYER_NONE:
+                case TheCollector.multiplayertype_None:
                     p0 = new Player();
                     p0.Position.X = ((TheCollector.fullScreen.Width - cartTexture.Width) * 0.50f);
                     p0.Position.Y = loadY;
@@ -2819,9 +2819,9 @@ namespace TheCollector
                     players.Add(p0);
 
                     break;
-                case TheCollector.MULTIPLAYER_COOP: // All players all colors
+                case TheCollector.multiplayertype_Coop: // All players all colors
 
-                    if (TheCollector.CurrentCoopType == TheCollector.SINGLE_TEAM)
+                    if (TheCollector.CurrentCoopType == TheCollector.multiplayermode_ChooseColors)
                     {
                         if (TheCollector.p1Colors != null)
                         {
@@ -2868,7 +2868,7 @@ namespace TheCollector
                             players.Add(p0);
                         }
                     }
-                    if (TheCollector.CurrentCoopType == TheCollector.ALL_OPEN)
+                    if (TheCollector.CurrentCoopType == TheCollector.multiplayermode_AllOpen)
                     {
                         if (TheCollector.p1Colors != null)
                         {
@@ -2916,9 +2916,9 @@ namespace TheCollector
                         }
                     }
                     break;
-                case TheCollector.MULTIPLAYER_BATTLE:
+                case TheCollector.multiplayertype_Battle:
 
-                    if (TheCollector.CurrentBattleType == TheCollector.BATTLE_EFT)
+                    if (TheCollector.CurrentBattleType == TheCollector.multiplayermode_EveryoneForThemself)
                     {
                             if (TheCollector.p1Colors != null)
                             {
@@ -2965,7 +2965,7 @@ namespace TheCollector
                                 players.Add(p0);
                             }
                     }
-                    if (TheCollector.CurrentBattleType == TheCollector.BATTLE_TEAMS)
+                    if (TheCollector.CurrentBattleType == TheCollector.multiplayermode_Teams)
                     {
                         p0 = new Player();
                         p0.Position.X = ((TheCollector.fullScreen.Width - cartTexture.Width) * (15 * 0.01f));
@@ -3205,10 +3205,10 @@ namespace TheCollector
                         default:
                             backgroundBackTexture = content.Load<Texture2D>("BackgroundBack2");
                             break;
-                        case TheCollector.MULTIPLAYER_COOP:
+                        case TheCollector.multiplayertype_Coop:
                             backgroundBackTexture = content.Load<Texture2D>("Icy");
                             break;
-                        case TheCollector.MULTIPLAYER_BATTLE:
+                        case TheCollector.multiplayertype_Battle:
                             backgroundBackTexture = content.Load<Texture2D>("Lines");
                             break;
                     }
@@ -3237,10 +3237,10 @@ namespace TheCollector
                         default:
                             backgroundBackTexture = content.Load<Texture2D>("BackgroundBack3");
                             break;
-                        case TheCollector.MULTIPLAYER_COOP:
+                        case TheCollector.multiplayertype_Coop:
                             backgroundBackTexture = content.Load<Texture2D>("Neverland");
                             break;
-                        case TheCollector.MULTIPLAYER_BATTLE:
+                        case TheCollector.multiplayertype_Battle:
                             backgroundBackTexture = content.Load<Texture2D>("Moon");
                             break;
                     }
@@ -3264,10 +3264,10 @@ namespace TheCollector
                         default:
                             backgroundBackTexture = content.Load<Texture2D>("BackgroundBack5");
                             break;
-                        case TheCollector.MULTIPLAYER_COOP:
+                        case TheCollector.multiplayertype_Coop:
                             backgroundBackTexture = content.Load<Texture2D>("LavaPit");
                             break;
-                        case TheCollector.MULTIPLAYER_BATTLE:
+                        case TheCollector.multiplayertype_Battle:
                             backgroundBackTexture = content.Load<Texture2D>("ToxicLake");
                             break;
                     }
@@ -3294,7 +3294,7 @@ namespace TheCollector
         private int setCelFilledValue()
         {
             int retVal = 0;
-            if (TheCollector.CurrentMultiplayerType == TheCollector.MULTIPLAYER_NONE)
+            if (TheCollector.CurrentMultiplayerType == TheCollector.multiplayertype_None)
             {
 
                 switch (TheCollector.CurrentDifficulty)
@@ -3310,7 +3310,7 @@ namespace TheCollector
                         break;
                 }
             }
-            if (TheCollector.CurrentMultiplayerType == TheCollector.MULTIPLAYER_COOP)
+            if (TheCollector.CurrentMultiplayerType == TheCollector.multiplayertype_Coop)
             {
                 switch (TheCollector.CurrentDifficulty)
                 {
@@ -3325,7 +3325,7 @@ namespace TheCollector
                         break;
                 }
             }
-            if (TheCollector.CurrentMultiplayerType == TheCollector.MULTIPLAYER_BATTLE)
+            if (TheCollector.CurrentMultiplayerType == TheCollector.multiplayertype_Battle)
             {
                 switch (TheCollector.CurrentDifficulty)
                 {
@@ -3603,7 +3603,7 @@ namespace TheCollector
                     bool goG = false;
                     bool goBL = false;
 
-                    if (TheCollector.CurrentMultiplayerType == TheCollector.MULTIPLAYER_NONE)
+                    if (TheCollector.CurrentMultiplayerType == TheCollector.multiplayertype_None)
                     {
                         // Solo mode takes WASD-style keys and the controlling pad. In multiplayer,
                         // only slot 0 also gets the arrow keys.
@@ -3641,7 +3641,7 @@ namespace TheCollector
                             goBL = true;
                         }
                     }
-                    if (TheCollector.CurrentMultiplayerType != TheCollector.MULTIPLAYER_NONE)
+                    if (TheCollector.CurrentMultiplayerType != TheCollector.multiplayertype_None)
                     {
 
                         switch (i)

@@ -92,26 +92,26 @@ namespace TheCollector
 
             // Any combination not matched below, such as an unknown subtype, leaves the index at
             // 0, which is single player.
-            if (TheCollector.CurrentMultiplayerType == -1)
+            if (TheCollector.CurrentMultiplayerType == TheCollector.multiplayertype_None)
                 currentScoreMode = 0;
-            else if (TheCollector.CurrentMultiplayerType == (int)modes.MULTIPLAYER_BATTLE)
+            else if (TheCollector.CurrentMultiplayerType == TheCollector.multiplayertype_Battle)
             {
-                if (TheCollector.CurrentBattleType == (int)battleTypes.BATTLE_FFA)
+                if (TheCollector.CurrentBattleType == TheCollector.multiplayermode_EveryoneForThemself)
                 {
                     currentScoreMode = 1;
                 }
-                else if (TheCollector.CurrentBattleType == (int)battleTypes.BATTLE_TEAMS)
+                else if (TheCollector.CurrentBattleType == TheCollector.multiplayermode_Teams)
                 {
                     currentScoreMode = 2;
                 }
             }
-            else if (TheCollector.CurrentMultiplayerType == (int)modes.MULTIPLAYER_COOP)
+            else if (TheCollector.CurrentMultiplayerType == TheCollector.multiplayertype_Coop)
             {
-                if (TheCollector.CurrentCoopType == (int)coopTypes.COOP_OPEN)
+                if (TheCollector.CurrentCoopType == TheCollector.multiplayermode_AllOpen)
                 {
                     currentScoreMode = 3;
                 }
-                else if (TheCollector.CurrentCoopType == (int)coopTypes.COOP_COLOR)
+                else if (TheCollector.CurrentCoopType == TheCollector.multiplayermode_ChooseColors)
                 {
                     currentScoreMode = 4;
                 }
@@ -391,30 +391,29 @@ namespace TheCollector
             {
                 case 0:
                     MenuEntries[0].Text = "Single player";
-                    // Each case writes the mode back to TheCollector as raw numbers: -1 for single
-                    // player, 1 for battle and 0 for co-op, each with its subtype. The subtype
+                    // Each case writes the mode back to TheCollector, with its subtype. The subtype
                     // field of the other family is left as it was.
-                    TheCollector.CurrentMultiplayerType = -1;
+                    TheCollector.CurrentMultiplayerType = TheCollector.multiplayertype_None;
                     break;
                 case 1:
                     MenuEntries[0].Text = "Battle - Everyone for themself";
-                    TheCollector.CurrentMultiplayerType = 1;
-                    TheCollector.CurrentBattleType = 0;
+                    TheCollector.CurrentMultiplayerType = TheCollector.multiplayertype_Battle;
+                    TheCollector.CurrentBattleType = TheCollector.multiplayermode_EveryoneForThemself;
                     break;
                 case 2:
                     MenuEntries[0].Text = "Battle - Teams";
-                    TheCollector.CurrentMultiplayerType = 1;
-                    TheCollector.CurrentBattleType = 1;
+                    TheCollector.CurrentMultiplayerType = TheCollector.multiplayertype_Battle;
+                    TheCollector.CurrentBattleType = TheCollector.multiplayermode_Teams;
                     break;
                 case 3:
                     MenuEntries[0].Text = "Co-Op - All open";
-                    TheCollector.CurrentMultiplayerType = 0;
-                    TheCollector.CurrentCoopType = 1;
+                    TheCollector.CurrentMultiplayerType = TheCollector.multiplayertype_Coop;
+                    TheCollector.CurrentCoopType = TheCollector.multiplayermode_AllOpen;
                     break;
                 case 4:
                     MenuEntries[0].Text = "Co-Op - Choose Colors";
-                    TheCollector.CurrentMultiplayerType = 0;
-                    TheCollector.CurrentCoopType = 0;
+                    TheCollector.CurrentMultiplayerType = TheCollector.multiplayertype_Coop;
+                    TheCollector.CurrentCoopType = TheCollector.multiplayermode_ChooseColors;
                     break;
             }
 
@@ -440,27 +439,27 @@ namespace TheCollector
             {
                 case 0:
                     MenuEntries[0].Text = "Single player";
-                    TheCollector.CurrentMultiplayerType = -1;
+                    TheCollector.CurrentMultiplayerType = TheCollector.multiplayertype_None;
                     break;
                 case 1:
                     MenuEntries[0].Text = "Battle - Everyone for themself";
-                    TheCollector.CurrentMultiplayerType = 1;
-                    TheCollector.CurrentBattleType = 0;
+                    TheCollector.CurrentMultiplayerType = TheCollector.multiplayertype_Battle;
+                    TheCollector.CurrentBattleType = TheCollector.multiplayermode_EveryoneForThemself;
                     break;
                 case 2:
                     MenuEntries[0].Text = "Battle - Teams";
-                    TheCollector.CurrentMultiplayerType = 1;
-                    TheCollector.CurrentBattleType = 1;
+                    TheCollector.CurrentMultiplayerType = TheCollector.multiplayertype_Battle;
+                    TheCollector.CurrentBattleType = TheCollector.multiplayermode_Teams;
                     break;
                 case 3:
                     MenuEntries[0].Text = "Co-Op - All open";
-                    TheCollector.CurrentMultiplayerType = 0;
-                    TheCollector.CurrentCoopType = 1;
+                    TheCollector.CurrentMultiplayerType = TheCollector.multiplayertype_Coop;
+                    TheCollector.CurrentCoopType = TheCollector.multiplayermode_AllOpen;
                     break;
                 case 4:
                     MenuEntries[0].Text = "Co-Op - Choose Colors";
-                    TheCollector.CurrentMultiplayerType = 0;
-                    TheCollector.CurrentCoopType = 0;
+                    TheCollector.CurrentMultiplayerType = TheCollector.multiplayertype_Coop;
+                    TheCollector.CurrentCoopType = TheCollector.multiplayermode_ChooseColors;
                     break;
             }
 

@@ -182,10 +182,10 @@ namespace TheCollector
         /// </summary>
         void playEntrySelected(object sender, EventArgs e)
         {
-            // Closes the menu before loading. CurrentMultiplayerType -1 marks solo play, and
+            // Closes the menu before loading. multiplayertype_None marks solo play, and
             // difficulty is reset to easy each time.
             ExitScreen();
-            TheCollector.CurrentMultiplayerType = -1;
+            TheCollector.CurrentMultiplayerType = TheCollector.multiplayertype_None;
             TheCollector.CurrentDifficulty = TheCollector.game_difficulty.easy;
             // Scores and win streaks of any players left from an earlier game are cleared, so the
             // new game starts from zero.

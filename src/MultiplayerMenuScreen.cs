@@ -4,7 +4,7 @@
  * into the three label arrays and copied to TheCollector's CurrentMultiplayerType, CurrentCoopType
  * and CurrentBattleType. Left and right cycle them in HandleInput, selecting an entry cycles it
  * forward, and Update rewrites both labels and reasserts the shared values every frame. Play
- * either opens color selection or loads gameplay directly, and Back restores solo play with -1
+ * either opens color selection or loads gameplay directly, and Back restores solo play
  * before closing.
  */
 using System;
@@ -94,10 +94,10 @@ namespace TheCollector
                     switch (currentGameType)
                     {
                         case 0:
-                            TheCollector.CurrentMultiplayerType = 0;
+                            TheCollector.CurrentMultiplayerType = TheCollector.multiplayertype_Coop;
                             break;
                         case 1:
-                            TheCollector.CurrentMultiplayerType = 1;
+                            TheCollector.CurrentMultiplayerType = TheCollector.multiplayertype_Battle;
                             break;
                     }
                     // Every change of setting raises ResetGame so the next game is set up from the
@@ -117,10 +117,10 @@ namespace TheCollector
                     switch (currentGameType)
                     {
                         case 0:
-                            TheCollector.CurrentMultiplayerType = 0;
+                            TheCollector.CurrentMultiplayerType = TheCollector.multiplayertype_Coop;
                             break;
                         case 1:
-                            TheCollector.CurrentMultiplayerType = 1;
+                            TheCollector.CurrentMultiplayerType = TheCollector.multiplayertype_Battle;
                             break;
                     }
                     TheCollector.ResetGame = true;
@@ -132,10 +132,10 @@ namespace TheCollector
                 {
                     if (TheCollector.SoundON)
                         TheCollector.Sounds.PlaySound("navigate");
-                    // Entry 2 edits the cooperative variant when CurrentMultiplayerType is 0 and
+                    // Entry 2 edits the cooperative variant when CurrentMultiplayerType is co-op and
                     // the battle variant otherwise, so its meaning follows the game type chosen on
                     // entry 1.
-                    if (TheCollector.CurrentMultiplayerType == 0)
+                    if (TheCollector.CurrentMultiplayerType == TheCollector.multiplayertype_Coop)
                     {
                         currentCoopType++;
                         if (currentCoopType > CoopType.Length - 1)
@@ -145,10 +145,10 @@ namespace TheCollector
                         switch (currentCoopType)
                         {
                             case 0:
-                                TheCollector.CurrentCoopType = 0;
+                                TheCollector.CurrentCoopType = TheCollector.multiplayermode_ChooseColors;
                                 break;
                             case 1:
-                                TheCollector.CurrentCoopType = 1;
+                                TheCollector.CurrentCoopType = TheCollector.multiplayermode_AllOpen;
                                 break;
                         }
                     }
@@ -162,10 +162,10 @@ namespace TheCollector
                         switch (currentBattleType)
                         {
                             case 0:
-                                TheCollector.CurrentBattleType = 0;
+                                TheCollector.CurrentBattleType = TheCollector.multiplayermode_EveryoneForThemself;
                                 break;
                             case 1:
-                                TheCollector.CurrentBattleType = 1;
+                                TheCollector.CurrentBattleType = TheCollector.multiplayermode_Teams;
                                 break;
                         }
                     }
@@ -175,7 +175,7 @@ namespace TheCollector
                 {
                     if (TheCollector.SoundON)
                         TheCollector.Sounds.PlaySound("navigate");
-                    if (TheCollector.CurrentMultiplayerType == 0)
+                    if (TheCollector.CurrentMultiplayerType == TheCollector.multiplayertype_Coop)
                     {
                         currentCoopType--;
                         if (currentCoopType < 0)
@@ -185,10 +185,10 @@ namespace TheCollector
                         switch (currentCoopType)
                         {
                             case 0:
-                                TheCollector.CurrentCoopType = 0;
+                                TheCollector.CurrentCoopType = TheCollector.multiplayermode_ChooseColors;
                                 break;
                             case 1:
-                                TheCollector.CurrentCoopType = 1;
+                                TheCollector.CurrentCoopType = TheCollector.multiplayermode_AllOpen;
                                 break;
                         }
                     }
@@ -202,10 +202,10 @@ namespace TheCollector
                         switch (currentBattleType)
                         {
                             case 0:
-                                TheCollector.CurrentBattleType = 0;
+                                TheCollector.CurrentBattleType = TheCollector.multiplayermode_EveryoneForThemself;
                                 break;
                             case 1:
-                                TheCollector.CurrentBattleType = 1;
+                                TheCollector.CurrentBattleType = TheCollector.multiplayermode_Teams;
                                 break;
                         }
                     }
@@ -241,12 +241,12 @@ namespace TheCollector
             switch (currentGameType)
             {
                 case 0:
-                    TheCollector.CurrentMultiplayerType = 0;
+                    TheCollector.CurrentMultiplayerType = TheCollector.multiplayertype_Coop;
                     TheCollector.CurrentCoopType = currentCoopType;
                     MenuEntries[2].Text = "Cooperative Type: < " + CoopType[currentCoopType] + " >";
                     break;
                 case 1:
-                    TheCollector.CurrentMultiplayerType = 1;
+                    TheCollector.CurrentMultiplayerType = TheCollector.multiplayertype_Battle;
                     TheCollector.CurrentBattleType = currentBattleType;
                     MenuEntries[2].Text = "Battle Type: < " + BattleType[currentBattleType] + " >";
                     break;
@@ -261,7 +261,7 @@ namespace TheCollector
         protected override void OnCancel()
         {
             // Leaves for solo play, as the Back entry does.
-            TheCollector.CurrentMultiplayerType = -1;
+            TheCollector.CurrentMultiplayerType = TheCollector.multiplayertype_None;
             ExitScreen();
         }
 
@@ -270,13 +270,13 @@ namespace TheCollector
         /// </summary>
         void playEntrySelected(object sender, EventArgs e)
         {
-            // Every combination except battle with the Teams variant (CurrentBattleType 1) opens
-            // the color selector first. Teams battle, or any CurrentMultiplayerType other than 0
-            // or 1, loads gameplay at once. Example: battle with "Everyone for themselfs" has
-            // CurrentBattleType 0, which matches the first test.
-            if ((TheCollector.CurrentBattleType == 0 && TheCollector.CurrentMultiplayerType == 1)
-                || (TheCollector.CurrentCoopType == 0 && TheCollector.CurrentMultiplayerType == 0)
-                || (TheCollector.CurrentCoopType == 1 && TheCollector.CurrentMultiplayerType == 0))
+            // Every combination except battle with the Teams variant opens
+            // the color selector first. Teams battle, or any CurrentMultiplayerType other than
+            // co-op or battle, loads gameplay at once. Example: battle with "Everyone for themselfs" has
+            // multiplayermode_EveryoneForThemself, which matches the first test.
+            if ((TheCollector.CurrentBattleType == TheCollector.multiplayermode_EveryoneForThemself && TheCollector.CurrentMultiplayerType == TheCollector.multiplayertype_Battle)
+                || (TheCollector.CurrentCoopType == TheCollector.multiplayermode_ChooseColors && TheCollector.CurrentMultiplayerType == TheCollector.multiplayertype_Coop)
+                || (TheCollector.CurrentCoopType == TheCollector.multiplayermode_AllOpen && TheCollector.CurrentMultiplayerType == TheCollector.multiplayertype_Coop))
             {
                 // On both paths this screen closes and ResetGame is raised before the next screen
                 // is added.
@@ -303,10 +303,10 @@ namespace TheCollector
             switch (currentGameType)
             {
                 case 0:
-                    TheCollector.CurrentMultiplayerType = 0;
+                    TheCollector.CurrentMultiplayerType = TheCollector.multiplayertype_Coop;
                     break;
                 case 1:
-                    TheCollector.CurrentMultiplayerType = 1;
+                    TheCollector.CurrentMultiplayerType = TheCollector.multiplayertype_Battle;
                     break;
             }
             TheCollector.ResetGame = true;
@@ -319,16 +319,16 @@ namespace TheCollector
         {
             // Selecting the variant entry steps the variant of the current game type forward,
             // wrapping the same way.
-            if (TheCollector.CurrentMultiplayerType == 0)
+            if (TheCollector.CurrentMultiplayerType == TheCollector.multiplayertype_Coop)
             {
                 currentCoopType = (currentCoopType + 1) % CoopType.Length;
                 switch (currentCoopType)
                 {
                     case 0:
-                        TheCollector.CurrentCoopType = 0;
+                        TheCollector.CurrentCoopType = TheCollector.multiplayermode_ChooseColors;
                         break;
                     case 1:
-                        TheCollector.CurrentCoopType = 1;
+                        TheCollector.CurrentCoopType = TheCollector.multiplayermode_AllOpen;
                         break;
                 }
             }
@@ -338,10 +338,10 @@ namespace TheCollector
                 switch (currentBattleType)
                 {
                     case 0:
-                        TheCollector.CurrentBattleType = 0;
+                        TheCollector.CurrentBattleType = TheCollector.multiplayermode_EveryoneForThemself;
                         break;
                     case 1:
-                        TheCollector.CurrentBattleType = 1;
+                        TheCollector.CurrentBattleType = TheCollector.multiplayermode_Teams;
                         break;
                 }
             }
@@ -353,9 +353,9 @@ namespace TheCollector
         /// </summary>
         void backEntrySelected(object sender, System.EventArgs e)
         {
-            // -1 is the value the main menu's Play uses for solo play, so leaving this screen
+            // multiplayertype_None is the value the main menu's Play uses for solo play, so leaving this screen
             // returns the shared state to that mode before closing.
-            TheCollector.CurrentMultiplayerType = -1;
+            TheCollector.CurrentMultiplayerType = TheCollector.multiplayertype_None;
             ExitScreen();
         }
         #endregion

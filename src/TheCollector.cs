@@ -41,15 +41,6 @@ namespace TheCollector
 
         public const int multiplayermode_EveryoneForThemself = 0;
         public const int multiplayermode_Teams = 1;
-
-        //the same values under the names gameplay reads.
-        public const int MULTIPLAYER_NONE = multiplayertype_None;
-        public const int MULTIPLAYER_COOP = multiplayertype_Coop;
-        public const int MULTIPLAYER_BATTLE = multiplayertype_Battle;
-        public const int SINGLE_TEAM = multiplayermode_ChooseColors;
-        public const int ALL_OPEN = multiplayermode_AllOpen;
-        public const int BATTLE_EFT = multiplayermode_EveryoneForThemself;
-        public const int BATTLE_TEAMS = multiplayermode_Teams;
         #endregion
 
         #region variables
