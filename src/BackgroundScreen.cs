@@ -151,14 +151,14 @@ namespace TheCollector
         /// <summary>
         /// Updates the textures
         /// </summary>
-        /// <param name="deltaY">the scroll value in the x</param>
-        public void UpdateX(float deltaY)
+        /// <param name="deltaX">the scroll value in the x</param>
+        public void UpdateX(float deltaX)
         {
             vScroll = false;
             // The % keeps X within one texture width: with a width of 800, an X of 799.5 plus a
             // step of 1 becomes 0.5. A negative step leaves a negative remainder, because C# %
             // takes the sign of the dividend.
-            screenpos.X += deltaY;
+            screenpos.X += deltaX;
 
             
             // reset at the end of the texture
@@ -167,13 +167,13 @@ namespace TheCollector
         /// <summary>
         /// Updates the textures
         /// </summary>
-        /// <param name="deltaX">the scroll value in the y</param>
-        public void UpdateY(float deltaX)
+        /// <param name="deltaY">the scroll value in the y</param>
+        public void UpdateY(float deltaY)
         {
             vScroll = true;
             // With a texture height of 512, a Y of 511.8 plus 0.5 becomes 0.3 after the wrap
             // below, and the copy one height above takes its place on screen.
-            screenpos.Y += deltaX;
+            screenpos.Y += deltaY;
 
             // reset at the end of the texture
             screenpos.Y = screenpos.Y % scrollingTexture.Height;

@@ -109,14 +109,14 @@ namespace TheCollector
             float curCharge = 1000;
             foreach (PowerCel pc in powerCels)
             {
-                foreach (int oPT in player.ownedColors)
+                foreach (int ownedColor in player.ownedColors)
                 {
-                    if (CurColor2Int(pc.CurrentColor) == oPT)
+                    if (CurColor2Int(pc.CurrentColor) == ownedColor)
                     {
                         float curCharge2 = pc.CurrentValue;
                         if ((curCharge2) < curCharge)
                         {
-                            PTypeNeeded = oPT;
+                            PTypeNeeded = ownedColor;
                             curCharge = curCharge2;
                         }
                     }

@@ -497,11 +497,11 @@ namespace TheCollector
 
 
             //ui colors
-            int x;
-            int y;
+            int p1ColorX;
+            int p2ColorX;
 
-            int z;
-            int aa;
+            int p3ColorX;
+            int p4ColorX;
 
             if (!inAllOpen)
             {
@@ -512,31 +512,31 @@ namespace TheCollector
                     // 262.
                     for (int i = 0; i < TheCollector.p1Colors.Length; i++)
                     {
-                        x = 149;
+                        p1ColorX = 149;
                         if (i == 0)
                         {
-                            x = 169;
+                            p1ColorX = 169;
                         }
                         if (i == 1)
                         {
-                            x = 218;
+                            p1ColorX = 218;
                         }
                         if (TheCollector.p1Colors[i] == CurColor2Int(PowerCel.collector_colors.Red))
                         {
-                            spriteBatch.Draw(bButton, new Rectangle(x, 17, 34, 34), color);
+                            spriteBatch.Draw(bButton, new Rectangle(p1ColorX, 17, 34, 34), color);
                         }
                         if (TheCollector.p1Colors[i] == CurColor2Int(PowerCel.collector_colors.Blue))
                         {
-                            spriteBatch.Draw(xButton, new Rectangle(x, 17, 34, 34), color);
+                            spriteBatch.Draw(xButton, new Rectangle(p1ColorX, 17, 34, 34), color);
                         }
 
                         if (TheCollector.p1Colors[i] == CurColor2Int(PowerCel.collector_colors.Green))
                         {
-                            spriteBatch.Draw(aButton, new Rectangle(x, 17, 34, 34), color);
+                            spriteBatch.Draw(aButton, new Rectangle(p1ColorX, 17, 34, 34), color);
                         }
                         if (TheCollector.p1Colors[i] == CurColor2Int(PowerCel.collector_colors.Yellow))
                         {
-                            spriteBatch.Draw(yButton, new Rectangle(x, 17, 34, 34), color);
+                            spriteBatch.Draw(yButton, new Rectangle(p1ColorX, 17, 34, 34), color);
                         }
                     }
                 }
@@ -545,31 +545,31 @@ namespace TheCollector
                 {
                     for (int j = 0; j < TheCollector.p2Colors.Length; j++)
                     {
-                        y = 422;
+                        p2ColorX = 422;
                         if (j == 0)
                         {
-                            y = 422;
+                            p2ColorX = 422;
                         }
                         if (j == 1)
                         {
-                            y = 461;
+                            p2ColorX = 461;
                         }
                         if (TheCollector.p2Colors[j] == CurColor2Int(PowerCel.collector_colors.Red))
                         {
-                            spriteBatch.Draw(bButton, new Rectangle(y, 17, 34, 34), color);
+                            spriteBatch.Draw(bButton, new Rectangle(p2ColorX, 17, 34, 34), color);
                         }
                         if (TheCollector.p2Colors[j] == CurColor2Int(PowerCel.collector_colors.Blue))
                         {
-                            spriteBatch.Draw(xButton, new Rectangle(y, 17, 34, 34), color);
+                            spriteBatch.Draw(xButton, new Rectangle(p2ColorX, 17, 34, 34), color);
                         }
 
                         if (TheCollector.p2Colors[j] == CurColor2Int(PowerCel.collector_colors.Green))
                         {
-                            spriteBatch.Draw(aButton, new Rectangle(y, 17, 34, 34), color);
+                            spriteBatch.Draw(aButton, new Rectangle(p2ColorX, 17, 34, 34), color);
                         }
                         if (TheCollector.p2Colors[j] == CurColor2Int(PowerCel.collector_colors.Yellow))
                         {
-                            spriteBatch.Draw(yButton, new Rectangle(y, 17, 34, 34), color);
+                            spriteBatch.Draw(yButton, new Rectangle(p2ColorX, 17, 34, 34), color);
                         }
                     }
                 }
@@ -578,31 +578,31 @@ namespace TheCollector
                 {
                     for (int k = 0; k < TheCollector.p3Colors.Length; k++)
                     {
-                        z = 149;
+                        p3ColorX = 149;
                         if (k == 0)
                         {
-                            z = 169;
+                            p3ColorX = 169;
                         }
                         if (k == 1)
                         {
-                            z = 218;
+                            p3ColorX = 218;
                         }
                         if (TheCollector.p3Colors[k] == CurColor2Int(PowerCel.collector_colors.Red))
                         {
-                            spriteBatch.Draw(bButton, new Rectangle(z, 262, 34, 34), color);
+                            spriteBatch.Draw(bButton, new Rectangle(p3ColorX, 262, 34, 34), color);
                         }
                         if (TheCollector.p3Colors[k] == CurColor2Int(PowerCel.collector_colors.Blue))
                         {
-                            spriteBatch.Draw(xButton, new Rectangle(z, 262, 34, 34), color);
+                            spriteBatch.Draw(xButton, new Rectangle(p3ColorX, 262, 34, 34), color);
                         }
 
                         if (TheCollector.p3Colors[k] == CurColor2Int(PowerCel.collector_colors.Green))
                         {
-                            spriteBatch.Draw(aButton, new Rectangle(z, 262, 34, 34), color);
+                            spriteBatch.Draw(aButton, new Rectangle(p3ColorX, 262, 34, 34), color);
                         }
                         if (TheCollector.p3Colors[k] == CurColor2Int(PowerCel.collector_colors.Yellow))
                         {
-                            spriteBatch.Draw(yButton, new Rectangle(z, 262, 34, 34), color);
+                            spriteBatch.Draw(yButton, new Rectangle(p3ColorX, 262, 34, 34), color);
                         }
                     }
                 }
@@ -611,31 +611,31 @@ namespace TheCollector
                 {
                     for (int l = 0; l < TheCollector.p4Colors.Length; l++)
                     {
-                        aa = 422;
+                        p4ColorX = 422;
                         if (l == 0)
                         {
-                            aa = 422;
+                            p4ColorX = 422;
                         }
                         if (l == 1)
                         {
-                            aa = 461;
+                            p4ColorX = 461;
                         }
                         if (TheCollector.p4Colors[l] == CurColor2Int(PowerCel.collector_colors.Red))
                         {
-                            spriteBatch.Draw(bButton, new Rectangle(aa, 262, 34, 34), color);
+                            spriteBatch.Draw(bButton, new Rectangle(p4ColorX, 262, 34, 34), color);
                         }
                         if (TheCollector.p4Colors[l] == CurColor2Int(PowerCel.collector_colors.Blue))
                         {
-                            spriteBatch.Draw(xButton, new Rectangle(aa, 262, 34, 34), color);
+                            spriteBatch.Draw(xButton, new Rectangle(p4ColorX, 262, 34, 34), color);
                         }
 
                         if (TheCollector.p4Colors[l] == CurColor2Int(PowerCel.collector_colors.Green))
                         {
-                            spriteBatch.Draw(aButton, new Rectangle(aa, 262, 34, 34), color);
+                            spriteBatch.Draw(aButton, new Rectangle(p4ColorX, 262, 34, 34), color);
                         }
                         if (TheCollector.p4Colors[l] == CurColor2Int(PowerCel.collector_colors.Yellow))
                         {
-                            spriteBatch.Draw(yButton, new Rectangle(aa, 262, 34, 34), color);
+                            spriteBatch.Draw(yButton, new Rectangle(p4ColorX, 262, 34, 34), color);
                         }
                     }
                 }

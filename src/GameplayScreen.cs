@@ -434,24 +434,24 @@ namespace TheCollector
                         int u = 0;
                         // The bot at index n steers player slot n. The Active flag is set in
                         // HandleInput for pads that are not connected.
-                        foreach (Bot cb in bots)
+                        foreach (Bot bot in bots)
                         {
                             if (bots[u].Active)
                             {
                                 // Bots beyond the current player count are skipped, so four bots
                                 // are safe with fewer players.
-                                if (cb.playerRef < players.Count)
+                                if (bot.playerRef < players.Count)
                                 {
-                                    cb.Update(this.ScreenManager, players[cb.playerRef], powerups, powerCels, debris);
+                                    bot.Update(this.ScreenManager, players[bot.playerRef], powerups, powerCels, debris);
 
-                                    if (cb.CurrentChoice == Bot.Bot_Decision.Deposit_Powerup)
+                                    if (bot.CurrentChoice == Bot.Bot_Decision.Deposit_Powerup)
                                     {
                                         // Fires the shockwave only on the frame the bot switches
                                         // to depositing, not on every frame it stays in that
                                         // state.
-                                        if (cb.LastChoice != cb.CurrentChoice)
+                                        if (bot.LastChoice != bot.CurrentChoice)
                                         {
-                                            ShockwavePosition = new Vector2(players[cb.playerRef].Position.X / (float)ScreenManager.GraphicsDevice.Viewport.Width, (float)(players[cb.playerRef].Position.Y / ScreenManager.GraphicsDevice.Viewport.Height));
+                                            ShockwavePosition = new Vector2(players[bot.playerRef].Position.X / (float)ScreenManager.GraphicsDevice.Viewport.Width, (float)(players[bot.playerRef].Position.Y / ScreenManager.GraphicsDevice.Viewport.Height));
                                             ShockwaveDuration = 15.0f;
                                             showShockwave = true;
                                         }
@@ -1517,10 +1517,10 @@ namespace TheCollector
                                     if (filledCount >= players[0].ownedColors.Length)
                                     {
 
-                                        int p0thisT = 0;
-                                        int p1thisT = 0;
-                                        int p2thisT = 0;
-                                        int p3thisT = 0;
+                                        int p0Filled = 0;
+                                        int p1Filled = 0;
+                                        int p2Filled = 0;
+                                        int p3Filled = 0;
 
                                         // Holds the colour value of each filled cell, or -1 for a
                                         // cell not filled, so owned colours can be matched against
@@ -1551,16 +1551,16 @@ namespace TheCollector
                                                     switch (j)
                                                     {
                                                         case 0:
-                                                            if (cp.ownedColors[0] == colorsCompleted[k]) { p0thisT++; }
+                                                            if (cp.ownedColors[0] == colorsCompleted[k]) { p0Filled++; }
                                                             break;
                                                         case 1:
-                                                            if (cp.ownedColors[0] == colorsCompleted[k]) { p1thisT++; }
+                                                            if (cp.ownedColors[0] == colorsCompleted[k]) { p1Filled++; }
                                                             break;
                                                         case 2:
-                                                            if (cp.ownedColors[0] == colorsCompleted[k]) { p2thisT++; }
+                                                            if (cp.ownedColors[0] == colorsCompleted[k]) { p2Filled++; }
                                                             break;
                                                         case 3:
-                                                            if (cp.ownedColors[0] == colorsCompleted[k]) { p3thisT++; }
+                                                            if (cp.ownedColors[0] == colorsCompleted[k]) { p3Filled++; }
                                                             break;
                                                     }
                                                 }
@@ -1569,20 +1569,20 @@ namespace TheCollector
                                                     switch (j)
                                                     {
                                                         case 0:
-                                                            if (cp.ownedColors[0] == colorsCompleted[k]) { p0thisT++; }
-                                                            if (cp.ownedColors[1] == colorsCompleted[k]) { p0thisT++; }
+                                                            if (cp.ownedColors[0] == colorsCompleted[k]) { p0Filled++; }
+                                                            if (cp.ownedColors[1] == colorsCompleted[k]) { p0Filled++; }
                                                             break;
                                                         case 1:
-                                                            if (cp.ownedColors[0] == colorsCompleted[k]) { p1thisT++; }
-                                                            if (cp.ownedColors[1] == colorsCompleted[k]) { p1thisT++; }
+                                                            if (cp.ownedColors[0] == colorsCompleted[k]) { p1Filled++; }
+                                                            if (cp.ownedColors[1] == colorsCompleted[k]) { p1Filled++; }
                                                             break;
                                                         case 2:
-                                                            if (cp.ownedColors[0] == colorsCompleted[k]) { p2thisT++; }
-                                                            if (cp.ownedColors[1] == colorsCompleted[k]) { p2thisT++; }
+                                                            if (cp.ownedColors[0] == colorsCompleted[k]) { p2Filled++; }
+                                                            if (cp.ownedColors[1] == colorsCompleted[k]) { p2Filled++; }
                                                             break;
                                                         case 3:
-                                                            if (cp.ownedColors[0] == colorsCompleted[k]) { p3thisT++; }
-                                                            if (cp.ownedColors[1] == colorsCompleted[k]) { p3thisT++; }
+                                                            if (cp.ownedColors[0] == colorsCompleted[k]) { p3Filled++; }
+                                                            if (cp.ownedColors[1] == colorsCompleted[k]) { p3Filled++; }
                                                             break;
                                                     }
                                                 }
@@ -1593,9 +1593,9 @@ namespace TheCollector
                                         // A player wins when all of their own colours are filled.
                                         // The player with the lowest slot wins a tie, because of
                                         // the else-if order.
-                                        int loopW = players[0].ownedColors.Length;
+                                        int colorsToWin = players[0].ownedColors.Length;
 
-                                        if (p0thisT >= loopW)
+                                        if (p0Filled >= colorsToWin)
                                         {
                                             players[0].WINNER = true;
                                             players[0].Win_In_A_Row_Count += 1;
@@ -1614,21 +1614,21 @@ namespace TheCollector
                                                 }
                                             }
                                         }
-                                        else if (p1thisT >= loopW)
+                                        else if (p1Filled >= colorsToWin)
                                         {
                                             players[0].Win_In_A_Row_Count = 0;
                                             players[1].WINNER = true;
                                             i = 2;
                                             TheCollector.GameWon = true;
                                         }
-                                        else if (p2thisT >= loopW)
+                                        else if (p2Filled >= colorsToWin)
                                         {
                                             players[0].Win_In_A_Row_Count = 0;
                                             players[2].WINNER = true;
                                             i = 3;
                                             TheCollector.GameWon = true;
                                         }
-                                        else if (p3thisT >= loopW)
+                                        else if (p3Filled >= colorsToWin)
                                         {
                                             players[0].Win_In_A_Row_Count = 0;
                                             players[3].WINNER = true;
@@ -1888,7 +1888,7 @@ namespace TheCollector
                     {
                         // Stays true only when no player has points left to count and no popups
                         // remain. Then the win screen may open.
-                        bool debugTime = true;
+                        bool countingDone = true;
 
                         foreach (Player cp in players)
                         {
@@ -1903,7 +1903,7 @@ namespace TheCollector
 
                             if (cp.PointsRemaining > 0 || cp.PointsToDeduct > 0 || cp.bonusCount > 0 || pointNotifications.Count > 0)
                             {
-                                debugTime = false;
+                                countingDone = false;
 
                                 if (cp.bonusCount > 0)
                                 {
@@ -1983,7 +1983,7 @@ namespace TheCollector
 
                         // Which win screens are shown depends on the mode. The extra info screen
                         // appears only on hard.
-                        if (debugTime && !inMenu)
+                        if (countingDone && !inMenu)
                         {
                             inMenu = true;
                             switch (TheCollector.CurrentMultiplayerType)
@@ -2142,9 +2142,9 @@ namespace TheCollector
                 double totalGameTime = gameTime.TotalGameTime.TotalSeconds;
                 // Ranges from 0 to 2, giving a pulse used for the button scale of 0.5 to 0.6 and
                 // the bonus text scale of 1.5 to 1.6.
-                float seconds = (float)Math.Sin(totalGameTime * 6.0f) + 1;
+                float pulsate = (float)Math.Sin(totalGameTime * 6.0f) + 1;
 
-                float scaleT = 0.5f + (seconds * 0.05f);
+                float scaleT = 0.5f + (pulsate * 0.05f);
 
 
                 //background back
@@ -2440,7 +2440,7 @@ namespace TheCollector
                 //texts
 
 
-                float newSeconds = 1.5f + (seconds * 0.05f);
+                float bonusScale = 1.5f + (pulsate * 0.05f);
                 //display points and only there set
                 if (players.Count == 1)
                 {
@@ -2472,7 +2472,7 @@ namespace TheCollector
                                                       new Vector2(position.X + (2), position.Y + (2)), shadowPointColor,
                                                       0,
                                                       Vector2.Zero,
-                                                      newSeconds,
+                                                      bonusScale,
                                                       SpriteEffects.None,
                                                       0);
 
@@ -2480,7 +2480,7 @@ namespace TheCollector
                                                             position, Color.LimeGreen,
                                                       0,
                                                       Vector2.Zero,
-                                                      newSeconds,
+                                                      bonusScale,
                                                       SpriteEffects.None,
                                                       0);
                             }
@@ -2511,7 +2511,7 @@ namespace TheCollector
                                                       new Vector2(position.X + (2), position.Y + (2)), shadowPointColor,
                                                       0,
                                                       Vector2.Zero,
-                                                      newSeconds,
+                                                      bonusScale,
                                                       SpriteEffects.None,
                                                       0);
 
@@ -2519,7 +2519,7 @@ namespace TheCollector
                                                             position, Color.LimeGreen,
                                                       0,
                                                       Vector2.Zero,
-                                                      newSeconds,
+                                                      bonusScale,
                                                       SpriteEffects.None,
                                                       0);
                             }
@@ -2527,13 +2527,13 @@ namespace TheCollector
                 }
                 else
                 {
-                    int co = -1;
+                    int slot = -1;
                     foreach (Player p in players)
                     {
-                        co++;
-                        if (TheCollector.playerPic[co] != null)
+                        slot++;
+                        if (TheCollector.playerPic[slot] != null)
                         {
-                            spriteBatch.Draw(TheCollector.playerPic[co], new Vector2(25 + 200 * co, 25), new Rectangle(0, 0, 64, 64),
+                            spriteBatch.Draw(TheCollector.playerPic[slot], new Vector2(25 + 200 * slot, 25), new Rectangle(0, 0, 64, 64),
                             Color.White, 0f, Vector2.Zero, 0.75f, SpriteEffects.None, 0f);
 
                             Color pointColor = Color.White;
@@ -2543,23 +2543,23 @@ namespace TheCollector
                             Color shadowPointColor = Color.Black;
                             if (pointColor == Color.LimeGreen) { shadowPointColor = Color.White; }
                             String pointTxt = String.Format("Points: {0:00000000}", p.Score);
-                            Vector2 position = new Vector2(25 + 200 * co, 89);
+                            Vector2 position = new Vector2(25 + 200 * slot, 89);
 
                             spriteBatch.DrawString(gameFont_small, pointTxt,
                                                   new Vector2(position.X + (2), position.Y + (2)), shadowPointColor);
                             spriteBatch.DrawString(gameFont_small, pointTxt,
                                                         position, pointColor);
                             //display bonus
-                            if (players[co].bonusCount > 0)
+                            if (players[slot].bonusCount > 0)
                             {
-                                position = new Vector2(25 + 200 * co + 64 + 16, 25);
-                                String bonusText = String.Format("X{0}", players[co].bonusCount + 1);
+                                position = new Vector2(25 + 200 * slot + 64 + 16, 25);
+                                String bonusText = String.Format("X{0}", players[slot].bonusCount + 1);
 
                                 spriteBatch.DrawString(gameFont_large, bonusText,
                                                       new Vector2(position.X + (2), position.Y + (2)), shadowPointColor,
                                                       0,
                                                       Vector2.Zero,
-                                                      newSeconds,
+                                                      bonusScale,
                                                       SpriteEffects.None,
                                                       0);
 
@@ -2567,7 +2567,7 @@ namespace TheCollector
                                                             position, Color.LimeGreen,
                                                       0,
                                                       Vector2.Zero,
-                                                      newSeconds,
+                                                      bonusScale,
                                                       SpriteEffects.None,
                                                       0);
                             }
@@ -2581,11 +2581,11 @@ namespace TheCollector
                             Color shadowPointColor = Color.Black;
                             if (pointColor == Color.LimeGreen) { shadowPointColor = Color.White; }
                             String pointTxt = String.Format("Points: {0:00000000}", p.Score);
-                            Vector2 position = new Vector2(25 + 200 * co, 20);
+                            Vector2 position = new Vector2(25 + 200 * slot, 20);
 
-                            spriteBatch.DrawString(gameFont_small, (co + 1) + "P: ",
+                            spriteBatch.DrawString(gameFont_small, (slot + 1) + "P: ",
                                                   new Vector2(position.X + (2), position.Y + (2)), shadowPointColor);
-                            spriteBatch.DrawString(gameFont_small, (co + 1) + "P: ",
+                            spriteBatch.DrawString(gameFont_small, (slot + 1) + "P: ",
                                                         position, pointColor);
 
                             spriteBatch.DrawString(gameFont_small, pointTxt,
@@ -2594,16 +2594,16 @@ namespace TheCollector
                                                         new Vector2(position.X + (0), position.Y + (64) + (5)), pointColor);
 
                             //display bonus
-                            if (players[co].bonusCount > 0)
+                            if (players[slot].bonusCount > 0)
                             {
-                                position = new Vector2(25 + 200 * co + 64 + 16, 20);
-                                String bonusText = String.Format("X{0}", players[co].bonusCount + 1);
+                                position = new Vector2(25 + 200 * slot + 64 + 16, 20);
+                                String bonusText = String.Format("X{0}", players[slot].bonusCount + 1);
 
                                 spriteBatch.DrawString(gameFont_large, bonusText,
                                                       new Vector2(position.X + (2), position.Y + (2)), shadowPointColor,
                                                       0,
                                                       Vector2.Zero,
-                                                      newSeconds,
+                                                      bonusScale,
                                                       SpriteEffects.None,
                                                       0);
 
@@ -2611,7 +2611,7 @@ namespace TheCollector
                                                             position, Color.LimeGreen,
                                                       0,
                                                       Vector2.Zero,
-                                                      newSeconds,
+                                                      bonusScale,
                                                       SpriteEffects.None,
                                                       0);
                             }
@@ -2677,15 +2677,15 @@ namespace TheCollector
             }
             else if (TheCollector.disconnectDetected)
             {
-                string Drop = "The controller is disconnected!";
+                string disconnected = "The controller is disconnected!";
                 string reconnect = "Reconnect to continue.";
                 spriteBatch.Begin();
-                spriteBatch.DrawString(gameFont_large, Drop,
+                spriteBatch.DrawString(gameFont_large, disconnected,
                 new Vector2(
-                TheCollector.safeBounds.Left + TheCollector.safeBounds.Width / 2 - Drop.Length * ((18 * TheCollector.textscale) / 2),
+                TheCollector.safeBounds.Left + TheCollector.safeBounds.Width / 2 - disconnected.Length * ((18 * TheCollector.textscale) / 2),
                 TheCollector.safeBounds.Bottom - (gameFont_large.LineSpacing + 2 * (gameFont_large.LineSpacing))), Color.Yellow, 0, Vector2.Zero, TheCollector.textscale, SpriteEffects.None, 0);
                 spriteBatch.DrawString(gameFont_large, reconnect, new Vector2(
-                TheCollector.safeBounds.Left + TheCollector.safeBounds.Width / 2 - Drop.Length * ((18 * TheCollector.textscale) / 2),
+                TheCollector.safeBounds.Left + TheCollector.safeBounds.Width / 2 - disconnected.Length * ((18 * TheCollector.textscale) / 2),
                 TheCollector.safeBounds.Bottom - gameFont_large.LineSpacing), Color.Yellow, 0, Vector2.Zero, TheCollector.textscale, SpriteEffects.None, 0);
                 spriteBatch.End();
             }
@@ -2730,14 +2730,14 @@ namespace TheCollector
             bool[] p1_ach_Jade = new bool[players.Count];
             bool[] p1_ach_Ruby = new bool[players.Count];
             bool[] p1_ach_Sapphire = new bool[players.Count];
-            bool[] p1_ach_SingletonRun = new bool[players.Count];
+            bool[] p1_ach_Solo = new bool[players.Count];
             bool[] p1_ach_SwitchARoo = new bool[players.Count];
             bool[] p1_ach_TriAthelete = new bool[players.Count];
             bool[] p1_ach_Explorer = new bool[players.Count];
             bool[] p1_ach_HighRoller = new bool[players.Count];
             bool[] p1_tried_SinglePlayer = new bool[players.Count];
-            bool[] p1_tried_CoopNormal = new bool[players.Count];
-            bool[] p1_tried_CoopAnyColor = new bool[players.Count];
+            bool[] p1_tried_CoopChooseColors = new bool[players.Count];
+            bool[] p1_tried_CoopAllOpen = new bool[players.Count];
             bool[] p1_tried_BattleEFT = new bool[players.Count];
             bool[] p1_tried_BattleTeams = new bool[players.Count];
             bool[] p1_beat_Solo = new bool[players.Count];
@@ -2772,14 +2772,14 @@ namespace TheCollector
                         p1_ach_Jade[i] = p.Achievement_Jade;
                         p1_ach_Ruby[i] = p.Achievement_Ruby;
                         p1_ach_Sapphire[i] = p.Achievement_Saphire;
-                        p1_ach_SingletonRun[i] = p.Achievement_Solo;
+                        p1_ach_Solo[i] = p.Achievement_Solo;
                         p1_ach_SwitchARoo[i] = p.Achievement_SwitchARoo;
                         p1_ach_TriAthelete[i] = p.Achievement_TriAthelete;
                         p1_ach_Explorer[i] = p.Achievement_Explorer;
                         p1_ach_HighRoller[i] = p.Achievement_HighRoller;
                         p1_tried_SinglePlayer[i] = p.tried_SinglePlayer;
-                        p1_tried_CoopNormal[i] = p.tried_MultiplayerCoopChooseColors;
-                        p1_tried_CoopAnyColor[i] = p.tried_MultiplayerCoopAllOpen;
+                        p1_tried_CoopChooseColors[i] = p.tried_MultiplayerCoopChooseColors;
+                        p1_tried_CoopAllOpen[i] = p.tried_MultiplayerCoopAllOpen;
                         p1_tried_BattleEFT[i] = p.tried_MultiplayerBattleEFT;
                         p1_tried_BattleTeams[i] = p.tried_MultiplayerBattleTeams;
                         p1_beat_Solo[i] = p.beat_Solo;
@@ -2794,13 +2794,13 @@ namespace TheCollector
 
             Player p0 = new Player();
 
-            Bot cb = null;
+            Bot bot = null;
 
             // The cart's centre sits at y 410 in a 480 line layout, raised by half the cart
             // height.
             float loadY = ((410) * scale) - (cartTexture.Height / 2);
 
-            PowerCel p1;
+            PowerCel cel;
             //set objects
             switch (TheCollector.CurrentMultiplayerType)
             {
@@ -3041,14 +3041,14 @@ namespace TheCollector
                     p.Achievement_Jade = p1_ach_Jade[j];
                     p.Achievement_Ruby = p1_ach_Ruby[j];
                     p.Achievement_Saphire = p1_ach_Sapphire[j];
-                    p.Achievement_Solo = p1_ach_SingletonRun[j];
+                    p.Achievement_Solo = p1_ach_Solo[j];
                     p.Achievement_SwitchARoo = p1_ach_SwitchARoo[j];
                     p.Achievement_TriAthelete = p1_ach_TriAthelete[j];
                     p.Achievement_Explorer = p1_ach_Explorer[j];
                     p.Achievement_HighRoller = p1_ach_HighRoller[j];
                     p.tried_SinglePlayer = p1_tried_SinglePlayer[j];
-                    p.tried_MultiplayerCoopAllOpen = p1_tried_CoopAnyColor[j];
-                    p.tried_MultiplayerCoopChooseColors = p1_tried_CoopNormal[j];
+                    p.tried_MultiplayerCoopAllOpen = p1_tried_CoopAllOpen[j];
+                    p.tried_MultiplayerCoopChooseColors = p1_tried_CoopChooseColors[j];
                     p.tried_MultiplayerBattleEFT = p1_tried_BattleEFT[j];
                     p.tried_MultiplayerBattleTeams = p1_tried_BattleTeams[j];
                     p.beat_Solo = p1_beat_Solo[j];
@@ -3063,16 +3063,16 @@ namespace TheCollector
             if (TheCollector.useLastPlayerScore) { TheCollector.useLastPlayerScore = false; }
 
             //add bots and cols
-            cb = new Bot(0);
-            bots.Add(cb);
-            cb = new Bot(1);
-            bots.Add(cb);
-            cb = new Bot(2);
-            bots.Add(cb);
-            cb = new Bot(3);
-            bots.Add(cb);
+            bot = new Bot(0);
+            bots.Add(bot);
+            bot = new Bot(1);
+            bots.Add(bot);
+            bot = new Bot(2);
+            bots.Add(bot);
+            bot = new Bot(3);
+            bots.Add(bot);
 
-            p1 = new PowerCel();
+            cel = new PowerCel();
             Vector2 pos1 = new Vector2((float)(38 * TheCollector.scale), (float)(435 * TheCollector.scale));
             Vector2 pos2 = new Vector2((float)(325 * TheCollector.scale), (float)(435 * TheCollector.scale));
             Vector2 pos3 = new Vector2((float)(438 * TheCollector.scale), (float)(435 * TheCollector.scale));
@@ -3132,14 +3132,14 @@ namespace TheCollector
                     {
                         if (!createGreen)
                         {
-                            p1 = new PowerCel();
-                            p1.Position = vectors[0];
-                            p1.homePosition = p1.Position;
-                            p1.moveLeft = (random.Next(0, 2) > 0) ? true : false;
-                            p1.Origin = new Vector2();
-                            p1.CurrentColor = PowerCel.collector_colors.Green;
-                            p1.FilledValue = setCelFilledValue();
-                            powerCels.Add(p1);
+                            cel = new PowerCel();
+                            cel.Position = vectors[0];
+                            cel.homePosition = cel.Position;
+                            cel.moveLeft = (random.Next(0, 2) > 0) ? true : false;
+                            cel.Origin = new Vector2();
+                            cel.CurrentColor = PowerCel.collector_colors.Green;
+                            cel.FilledValue = setCelFilledValue();
+                            powerCels.Add(cel);
 
                             createGreen = true;
                         }
@@ -3148,14 +3148,14 @@ namespace TheCollector
                     {
                         if (!createRed)
                         {
-                            p1 = new PowerCel();
-                            p1.Position = vectors[1];
-                            p1.homePosition = p1.Position;
-                            p1.moveLeft = (random.Next(0, 2) > 0) ? true : false;
-                            p1.Origin = new Vector2();
-                            p1.CurrentColor = PowerCel.collector_colors.Red;
-                            p1.FilledValue = setCelFilledValue();
-                            powerCels.Add(p1);
+                            cel = new PowerCel();
+                            cel.Position = vectors[1];
+                            cel.homePosition = cel.Position;
+                            cel.moveLeft = (random.Next(0, 2) > 0) ? true : false;
+                            cel.Origin = new Vector2();
+                            cel.CurrentColor = PowerCel.collector_colors.Red;
+                            cel.FilledValue = setCelFilledValue();
+                            powerCels.Add(cel);
 
                             createRed = true;
                         }
@@ -3164,14 +3164,14 @@ namespace TheCollector
                     {
                         if (!createBlue)
                         {
-                            p1 = new PowerCel();
-                            p1.Position = vectors[2];
-                            p1.homePosition = p1.Position;
-                            p1.moveLeft = (random.Next(0, 2) > 0) ? true : false;
-                            p1.Origin = new Vector2();
-                            p1.CurrentColor = PowerCel.collector_colors.Blue;
-                            p1.FilledValue = setCelFilledValue();
-                            powerCels.Add(p1);
+                            cel = new PowerCel();
+                            cel.Position = vectors[2];
+                            cel.homePosition = cel.Position;
+                            cel.moveLeft = (random.Next(0, 2) > 0) ? true : false;
+                            cel.Origin = new Vector2();
+                            cel.CurrentColor = PowerCel.collector_colors.Blue;
+                            cel.FilledValue = setCelFilledValue();
+                            powerCels.Add(cel);
 
                             createBlue = true;
                         }
@@ -3180,14 +3180,14 @@ namespace TheCollector
                     {
                         if (!createYellow)
                         {
-                            p1 = new PowerCel();
-                            p1.Position = vectors[3];
-                            p1.homePosition = p1.Position;
-                            p1.moveLeft = (random.Next(0, 2) > 0) ? true : false;
-                            p1.Origin = new Vector2();
-                            p1.CurrentColor = PowerCel.collector_colors.Yellow;
-                            p1.FilledValue = setCelFilledValue();
-                            powerCels.Add(p1);
+                            cel = new PowerCel();
+                            cel.Position = vectors[3];
+                            cel.homePosition = cel.Position;
+                            cel.moveLeft = (random.Next(0, 2) > 0) ? true : false;
+                            cel.Origin = new Vector2();
+                            cel.CurrentColor = PowerCel.collector_colors.Yellow;
+                            cel.FilledValue = setCelFilledValue();
+                            powerCels.Add(cel);
 
                             createYellow = true;
                         }
@@ -3598,10 +3598,10 @@ namespace TheCollector
                     bool goLeft = false;
                     bool goRight = false;
 
-                    bool goB = false;
-                    bool goY = false;
-                    bool goG = false;
-                    bool goBL = false;
+                    bool goRed = false;
+                    bool goYellow = false;
+                    bool goGreen = false;
+                    bool goBlue = false;
 
                     if (TheCollector.CurrentMultiplayerType == TheCollector.multiplayertype_None)
                     {
@@ -3623,22 +3623,22 @@ namespace TheCollector
                         if (input.CurrentKeyboardStates[0].IsKeyDown(Keys.H) ||
                             input.CurrentGamePadStates[(int)TheCollector.controllingPlayer[0]].Buttons.B == ButtonState.Pressed)
                         {
-                            goB = true;
+                            goRed = true;
                         }
                         if (input.CurrentKeyboardStates[0].IsKeyDown(Keys.U) ||
                             input.CurrentGamePadStates[(int)TheCollector.controllingPlayer[0]].Buttons.Y == ButtonState.Pressed)
                         {
-                            goY = true;
+                            goYellow = true;
                         }
                         if (input.CurrentKeyboardStates[0].IsKeyDown(Keys.J) ||
                             input.CurrentGamePadStates[(int)TheCollector.controllingPlayer[0]].Buttons.A == ButtonState.Pressed)
                         {
-                            goG = true;
+                            goGreen = true;
                         }
                         if (input.CurrentKeyboardStates[0].IsKeyDown(Keys.K) ||
                             input.CurrentGamePadStates[(int)TheCollector.controllingPlayer[0]].Buttons.X == ButtonState.Pressed)
                         {
-                            goBL = true;
+                            goBlue = true;
                         }
                     }
                     if (TheCollector.CurrentMultiplayerType != TheCollector.multiplayertype_None)
@@ -3658,19 +3658,19 @@ namespace TheCollector
 
                                 if (input.CurrentKeyboardStates[0].IsKeyDown(Keys.H))
                                 {
-                                    goB = true;
+                                    goRed = true;
                                 }
                                 if (input.CurrentKeyboardStates[0].IsKeyDown(Keys.U))
                                 {
-                                    goY = true;
+                                    goYellow = true;
                                 }
                                 if (input.CurrentKeyboardStates[0].IsKeyDown(Keys.J))
                                 {
-                                    goG = true;
+                                    goGreen = true;
                                 }
                                 if (input.CurrentKeyboardStates[0].IsKeyDown(Keys.K))
                                 {
-                                    goBL = true;
+                                    goBlue = true;
                                 }
                                 break;
 
@@ -3689,19 +3689,19 @@ namespace TheCollector
 
                         if (input.CurrentGamePadStates[(int)TheCollector.controllingPlayer[i]].Buttons.B == ButtonState.Pressed)
                         {
-                            goB = true;
+                            goRed = true;
                         }
                         if (input.CurrentGamePadStates[(int)TheCollector.controllingPlayer[i]].Buttons.Y == ButtonState.Pressed)
                         {
-                            goY = true;
+                            goYellow = true;
                         }
                         if (input.CurrentGamePadStates[(int)TheCollector.controllingPlayer[i]].Buttons.A == ButtonState.Pressed)
                         {
-                            goG = true;
+                            goGreen = true;
                         }
                         if (input.CurrentGamePadStates[(int)TheCollector.controllingPlayer[i]].Buttons.X == ButtonState.Pressed)
                         {
-                            goBL = true;
+                            goBlue = true;
                         }
                     }
                     // Reverse swaps left and right and uses its own accel/decel, which override
@@ -3741,8 +3741,8 @@ namespace TheCollector
                         if (p.Position.X > cp.Position.X && p.Position.X < cp.Position.X + 80)
                         {
                             bool strike = false;
-                            bool strike1 = false;
-                            if (goB)
+                            bool extendChain = false;
+                            if (goRed)
                             {
                                 // Type 12 and type 16 match any button, so they can go into any
                                 // cell.
@@ -3756,7 +3756,7 @@ namespace TheCollector
                                     }
                                 }
                             }
-                            if (goY)
+                            if (goYellow)
                             {
                                 if (p.CurrentType == 4 || p.CurrentType == 12 || p.CurrentType == 16)
                                 {
@@ -3768,7 +3768,7 @@ namespace TheCollector
                                     }
                                 }
                             }
-                            if (goG)
+                            if (goGreen)
                             {
                                 if (p.CurrentType == 3 || p.CurrentType == 12 || p.CurrentType == 16)
                                 {
@@ -3780,7 +3780,7 @@ namespace TheCollector
                                     }
                                 }
                             }
-                            if (goBL)
+                            if (goBlue)
                             {
                                 if (p.CurrentType == 1 || p.CurrentType == 12 || p.CurrentType == 16)
                                 {
@@ -3811,7 +3811,7 @@ namespace TheCollector
                                     // chain. A different type pays out the chain.
                                     if (p.lastType == p.CurrentType)
                                     {
-                                        strike1 = true;
+                                        extendChain = true;
                                     }
                                 }
 
@@ -3848,7 +3848,7 @@ namespace TheCollector
 
                                     cp.CurrentValue += 1;
                                 }
-                                if (strike1)
+                                if (extendChain)
                                 {
                                     p.bonusCount += 1;
 
@@ -3897,7 +3897,7 @@ namespace TheCollector
                         switch (p.CurrentType)
                         {
                             case 2:
-                                if (goB)
+                                if (goRed)
                                 {
                                     if (p.bonusCount > 0)
                                     {
@@ -3916,7 +3916,7 @@ namespace TheCollector
                                 }
                                 break;
                             case 4:
-                                if (goY)
+                                if (goYellow)
                                 {
                                     if (p.bonusCount > 0)
                                     {
@@ -3935,7 +3935,7 @@ namespace TheCollector
                                 }
                                 break;
                             case 3:
-                                if (goG)
+                                if (goGreen)
                                 {
                                     if (p.bonusCount > 0)
                                     {
@@ -3954,7 +3954,7 @@ namespace TheCollector
                                 }
                                 break;
                             case 1:
-                                if (goBL)
+                                if (goBlue)
                                 {
                                     if (p.bonusCount > 0)
                                     {

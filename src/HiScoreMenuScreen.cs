@@ -45,7 +45,7 @@ namespace TheCollector
         /// in that case Draw highlights nothing.
         /// </summary>
         List<int> highlightedScores = new List<int>();
-        List<string> highlitedNames = new List<string>();
+        List<string> highlightedNames = new List<string>();
 
         /// <summary>
         /// When false, left and right input is ignored, so the shown mode cannot change.
@@ -75,7 +75,7 @@ namespace TheCollector
             _canChangeMode = canChangeMode;
 
             highlightedScores = scoresToHighlight;
-            highlitedNames = namesToHighlight;
+            highlightedNames = namesToHighlight;
 
             TheCollector.SetPresence(GamerPresenceMode.InOnlineScoreboards);
 
@@ -274,16 +274,16 @@ namespace TheCollector
                 #region Highlight handling
 
                 // Scores and names are matched independently, not as pairs. A row turns red when
-                // its score appears in highlightedScores, its name appears in highlitedNames, and
+                // its score appears in highlightedScores, its name appears in highlightedNames, and
                 // that name has not yet claimed a row. For names [Ann] and scores [500], rows Ann
                 // 500 and Ann 500 colour only the first one red.
-                if (highlightedScores != null && highlitedNames != null)
+                if (highlightedScores != null && highlightedNames != null)
                 {
                     foreach (int score in highlightedScores)
                     {
                         if (score == data.Score[i])
                         {
-                            foreach (string name in highlitedNames)
+                            foreach (string name in highlightedNames)
                             {
                                 // With no names used yet, the name only has to equal the row's
                                 // name. The else branch adds the check against names that are

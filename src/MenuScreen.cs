@@ -200,15 +200,15 @@ namespace TheCollector
                 // selectable entry from index 0. Example: the selection is on 8, entry 8 has been
                 // turned off, and entries 0 and 1 are selectable. The flag starts false, i = 0 is
                 // selectable, so the selection becomes 0 and the flag blocks further changes.
-                bool allMenuItemsInvisable = menuEntries[selectedEntry].Selectable;
+                bool foundSelectable = menuEntries[selectedEntry].Selectable;
                 
                 
                 for (int i = 0; i < menuEntries.Count; i++)
                 {
-                    if (allMenuItemsInvisable == false)
+                    if (foundSelectable == false)
                     {
-                        allMenuItemsInvisable = menuEntries[i].Selectable;
-                        if (allMenuItemsInvisable == true)
+                        foundSelectable = menuEntries[i].Selectable;
+                        if (foundSelectable == true)
                         {
                             selectedEntry = i;
                         }

@@ -5,7 +5,7 @@ namespace TheCollector
     /// </summary>
     static class MyMediaManager
     {
-        public enum TRANSPARGENTTEXTURES
+        public enum TRANSPARENTTEXTURES
         {
             efekti_part_27,
             efekti_part_51,

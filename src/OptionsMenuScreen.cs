@@ -58,12 +58,12 @@ namespace TheCollector
             
             MenuEntry soundsEntry = new MenuEntry("");
             MenuEntry musicEntry = new MenuEntry("");
-            MenuEntry musicVentry = new MenuEntry("");
+            MenuEntry musicVolumeEntry = new MenuEntry("");
             MenuEntry hdEntry = new MenuEntry("");
             MenuEntry rumbleEntry = new MenuEntry("");
             soundsEntry.DropShadow = true;
             musicEntry.DropShadow = true;
-            musicVentry.DropShadow = true;
+            musicVolumeEntry.DropShadow = true;
 
             hdEntry.DropShadow = true;
             rumbleEntry.DropShadow = true;
@@ -81,7 +81,7 @@ namespace TheCollector
                 difficultyMenuEntry.Selected += difficultyEntrySelected;
                 soundsEntry.Selected += soundEntrySelected;
                 musicEntry.Selected += musicEntrySelected;
-                musicVentry.Selected += musicVolumeEntrySelected;
+                musicVolumeEntry.Selected += musicVolumeEntrySelected;
                 hdEntry.Selected += HDEntrySelected;
                 backMenuEntry.Selected += backEntrySelected;
                 rumbleEntry.Selected += rumbleEntrySelected;
@@ -94,7 +94,7 @@ namespace TheCollector
 
                 MenuEntries.Add(soundsEntry);
                 MenuEntries.Add(musicEntry);
-                MenuEntries.Add(musicVentry);
+                MenuEntries.Add(musicVolumeEntry);
                 MenuEntries.Add(hdEntry);
                 MenuEntries.Add(rumbleEntry);
                 MenuEntries.Add(backMenuEntry);
@@ -108,7 +108,7 @@ namespace TheCollector
                 //hook up the event handlers
                 soundsEntry.Selected += soundEntrySelected;
                 musicEntry.Selected += musicEntrySelected;
-                musicVentry.Selected += musicVolumeEntrySelected;
+                musicVolumeEntry.Selected += musicVolumeEntrySelected;
                 hdEntry.Selected += HDEntrySelected;
                 backMenuEntry.Selected += backEntrySelected;
                 rumbleEntry.Selected += rumbleEntrySelected;
@@ -117,7 +117,7 @@ namespace TheCollector
                
                 MenuEntries.Add(soundsEntry);
                 MenuEntries.Add(musicEntry);
-                MenuEntries.Add(musicVentry);
+                MenuEntries.Add(musicVolumeEntry);
                 MenuEntries.Add(hdEntry);
                 MenuEntries.Add(rumbleEntry);
                 MenuEntries.Add(backMenuEntry);

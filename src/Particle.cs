@@ -64,7 +64,7 @@ namespace TheCollector
         /// False unless a caller sets it; when true, expired particles that still have positive
         /// speed respawn at Position.
         /// </summary>
-        public bool isFountian;
+        public bool isFountain;
         public Random rand = new Random();
         /// <summary>
         /// Set per type by the constructor and never read here; Draw uses the texture it is given.
@@ -99,38 +99,38 @@ namespace TheCollector
                 case particleSystemType.poof:
                     count = 50;
                     speed = 5;
-                    SpriteRef = (int)MyMediaManager.TRANSPARGENTTEXTURES.star_orange_variant_3;
+                    SpriteRef = (int)MyMediaManager.TRANSPARENTTEXTURES.star_orange_variant_3;
                     MaxLifetime = 40;
                     break;
                 case particleSystemType.damage_powerCels:
                     count = 1;
                     speed = 7;
-                    SpriteRef = (int)MyMediaManager.TRANSPARGENTTEXTURES.star_orange_variant_3;
+                    SpriteRef = (int)MyMediaManager.TRANSPARENTTEXTURES.star_orange_variant_3;
                     MaxLifetime = 100;
                     break;
                 case particleSystemType.debris_explode:
                     count = 100;
                     speed = 5;
-                    SpriteRef = (int)MyMediaManager.TRANSPARGENTTEXTURES.efekti_part_51;
+                    SpriteRef = (int)MyMediaManager.TRANSPARENTTEXTURES.efekti_part_51;
                     MaxLifetime = 40;
                     break;
                 case particleSystemType.large_ring:
                     count = 100;
                     speed = 2;
-                    SpriteRef = (int)MyMediaManager.TRANSPARGENTTEXTURES.efekti_part_51;
+                    SpriteRef = (int)MyMediaManager.TRANSPARENTTEXTURES.efekti_part_51;
                     MaxLifetime = 40;
                     break;
                 case particleSystemType.impact_small:
                     count = 25;
                     speed = 1;
-                    SpriteRef = (int)MyMediaManager.TRANSPARGENTTEXTURES.efekti_part_27;
+                    SpriteRef = (int)MyMediaManager.TRANSPARENTTEXTURES.efekti_part_27;
                     MaxLifetime = 140;
                     gravity = new Vector2(0, .1f);
                     break;
                 case particleSystemType.explosion_large:
                     count = 204;
                     speed = 1;
-                    SpriteRef = (int)MyMediaManager.TRANSPARGENTTEXTURES.efekti_part_27;
+                    SpriteRef = (int)MyMediaManager.TRANSPARENTTEXTURES.efekti_part_27;
                     MaxLifetime = 140;
                     gravity = new Vector2(0, 2f);
                     break;
@@ -144,7 +144,7 @@ namespace TheCollector
                 case particleSystemType.boss_beam:
                     count = 235;
                     speed = 2;
-                    SpriteRef = (int)MyMediaManager.TRANSPARGENTTEXTURES.efekti_part_27;
+                    SpriteRef = (int)MyMediaManager.TRANSPARENTTEXTURES.efekti_part_27;
                     MaxLifetime = 40;
                     gravity = new Vector2(0, 2.5f );
                     break;
@@ -205,7 +205,7 @@ namespace TheCollector
             {
                 // Computed from the life left before this frame's increment, so the particle
                 // fades from opaque towards clear as it ages.
-                byte particleTransparentcy = (byte)(255.0f * ((MaxLifetime - particles[i].Age) / MaxLifetime));
+                byte particleTransparency = (byte)(255.0f * ((MaxLifetime - particles[i].Age) / MaxLifetime));
                 byte particleR = 255;
                 byte particleG = 255;
                 byte particleB = 255;
@@ -216,21 +216,21 @@ namespace TheCollector
                         // A random spin of up to 360 radians every frame, so the heading jumps
                         // about and the particle jitters instead of travelling straight.
                         particles[i].Rotation += (float)(360 * rand.NextDouble());
-                        particles[i].color = new Color(particleR, particleG, particleB, particleTransparentcy);
+                        particles[i].color = new Color(particleR, particleG, particleB, particleTransparency);
                         break;
                     case particleSystemType.damage_powerCels:
                         // Combined with the movement below, speed 7 at rotation 0 adds 7 to Y, so
                         // the number rises a net 1 pixel per frame.
                         particles[i].Position.Y -= 8;
-                        particles[i].color = new Color(particleR, particleG, particleB, particleTransparentcy);
+                        particles[i].color = new Color(particleR, particleG, particleB, particleTransparency);
                         break;
                     case particleSystemType.large_ring:
                         particles[i].Rotation += (float)(360 * rand.NextDouble());
-                        particles[i].color = new Color(particleR, particleG, particleB, particleTransparentcy);
+                        particles[i].color = new Color(particleR, particleG, particleB, particleTransparency);
                         break;
                     case particleSystemType.debris_explode:
                         particles[i].Rotation += (float)(360 * rand.NextDouble());
-                        particles[i].color = new Color(particleR, particleG, particleB, particleTransparentcy);
+                        particles[i].color = new Color(particleR, particleG, particleB, particleTransparency);
                         break;
                     case particleSystemType.impact_small:
                         if (particles[i].Speed > 0)
@@ -239,7 +239,7 @@ namespace TheCollector
                             // stops once the speed is no longer positive.
                             particles[i].Speed -= .001f;
                         }
-                        particles[i].color = new Color(particleR, particleG, particleB, particleTransparentcy);
+                        particles[i].color = new Color(particleR, particleG, particleB, particleTransparency);
                         // The scale shrinks as the particle ages: with a lifetime of 140 it is 2
                         // at age 7, 1 at age 14 and 0.1 at the end. The clamp below caps the
                         // first frames, infinite at age 0.
@@ -250,7 +250,7 @@ namespace TheCollector
                         {
                             particles[i].Speed -= .01f;
                         }
-                        particles[i].color = new Color(particleR, particleG, particleB, particleTransparentcy);
+                        particles[i].color = new Color(particleR, particleG, particleB, particleTransparency);
                         // With a lifetime of 140, the scale is 10 at age 28 and 2 at age 140.
                         // Larger early values, infinite at age 0, are capped by the clamp below.
                         particles[i].scale = 2.0f * (MaxLifetime / particles[i].Age);
@@ -260,14 +260,14 @@ namespace TheCollector
                         {
                             particles[i].Speed -= .01f;
                         }
-                        particles[i].color = new Color(particleR, particleG, particleB, particleTransparentcy);
+                        particles[i].color = new Color(particleR, particleG, particleB, particleTransparency);
                         break;
                     case particleSystemType.boss_beam:
                         if (particles[i].Speed > 0)
                         {
                             particles[i].Speed -= .01f;
                         }
-                        particles[i].color = new Color(particleR, particleG, particleB, particleTransparentcy);
+                        particles[i].color = new Color(particleR, particleG, particleB, particleTransparency);
                         break;
                 }
                 // Caps every scale at 10 before drawing.
@@ -289,7 +289,7 @@ namespace TheCollector
 
                 if (particles[i].Age >= MaxLifetime)
                 {
-                    if (isFountian)
+                    if (isFountain)
                     {
                         if (particles[i].Speed > 0)
                         {

@@ -40,8 +40,8 @@ namespace TheCollector
             _contentName = textureName;
             _menuDuration = duration;
             // Create our menu entries.
-            MenuEntry WIndowsMenuEntry = new MenuEntry("");
-            MenuEntries.Add(WIndowsMenuEntry);
+            MenuEntry blankEntry = new MenuEntry("");
+            MenuEntries.Add(blankEntry);
 
             this.AllowInput = false;
         }

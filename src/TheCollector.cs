@@ -378,24 +378,24 @@ namespace TheCollector
             GamerProfile profile = e.Gamer.GetProfile();
             // If the signed-in index is not in controllingPlayer, slot 0 is used, so player 1's
             // name and picture get overwritten.
-            int layerIDX = 0;
+            int playerIDX = 0;
             for (int i = 0; i < 4; i++)
             {
                 if (controllingPlayer[i] == e.Gamer.PlayerIndex) //found them
                 {
-                    layerIDX = i;
+                    playerIDX = i;
                     break;
                 }
             }
             // playerName and playerPic are indexed by slot in controllingPlayer, not by
             // PlayerIndex directly.
-            playerName[layerIDX] = e.Gamer.Gamertag;
-            playerPic[layerIDX] = profile.GamerPicture;
+            playerName[playerIDX] = e.Gamer.Gamertag;
+            playerPic[playerIDX] = profile.GamerPicture;
 
             // Players may not exist yet, because gameplay may not have started.
-            if (GameplayScreen.players.Count > layerIDX)
+            if (GameplayScreen.players.Count > playerIDX)
             {
-                GameplayScreen.players[layerIDX].SignedIN  = true;
+                GameplayScreen.players[playerIDX].SignedIN  = true;
             }
 
             //check for player awards to load
@@ -413,23 +413,23 @@ namespace TheCollector
         /// <param name="e"></param>
         void SignedInGamer_SignedOut(object sender, SignedOutEventArgs e)
         {
-            int layerIDX = 0;
+            int playerIDX = 0;
             for (int i = 0; i < 4; i++)
             {
                 if (controllingPlayer[i] == e.Gamer.PlayerIndex) //found them
                 {
-                    layerIDX = i;
+                    playerIDX = i;
                     break;
                 }
             }
 
             //reset the player's info to default.
-            playerName[layerIDX] = String.Format("Player{0}", layerIDX + 1);
-            playerPic[layerIDX] = null;
+            playerName[playerIDX] = String.Format("Player{0}", playerIDX + 1);
+            playerPic[playerIDX] = null;
 
-            if (GameplayScreen.players.Count > layerIDX)
+            if (GameplayScreen.players.Count > playerIDX)
             {
-                GameplayScreen.players[layerIDX].SignedIN = false;
+                GameplayScreen.players[playerIDX].SignedIN = false;
             }
         }
 
