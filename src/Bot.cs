@@ -113,11 +113,10 @@ namespace TheCollector
                 {
                     if (CurColor2Int(pc.CurrentColor) == ownedColor)
                     {
-                        float curCharge2 = pc.CurrentValue;
-                        if ((curCharge2) < curCharge)
+                        if (pc.CurrentValue < curCharge)
                         {
                             PTypeNeeded = ownedColor;
-                            curCharge = curCharge2;
+                            curCharge = pc.CurrentValue;
                         }
                     }
                 }
@@ -146,7 +145,7 @@ namespace TheCollector
 
                         if (checkdist < curDist)
                         {
-                            selectedPowerup = p as Powerup;
+                            selectedPowerup = p;
                             curDist = checkdist;
                         }
                     }
@@ -205,7 +204,7 @@ namespace TheCollector
                         }
                         if (cont)
                         {
-                            selectedCel = pc as PowerCel;
+                            selectedCel = pc;
 
                             if (player.Position.X < pc.Position.X)
                                 _BotCurrentChoice = Bot_Decision.Move_Right;

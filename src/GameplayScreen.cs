@@ -431,12 +431,11 @@ namespace TheCollector
 
                         #region Bots
 
-                        int u = 0;
                         // The bot at index n steers player slot n. The Active flag is set in
                         // HandleInput for pads that are not connected.
                         foreach (Bot bot in bots)
                         {
-                            if (bots[u].Active)
+                            if (bot.Active)
                             {
                                 // Bots beyond the current player count are skipped, so four bots
                                 // are safe with fewer players.
@@ -451,14 +450,13 @@ namespace TheCollector
                                         // state.
                                         if (bot.LastChoice != bot.CurrentChoice)
                                         {
-                                            ShockwavePosition = new Vector2(players[bot.playerRef].Position.X / (float)ScreenManager.GraphicsDevice.Viewport.Width, (float)(players[bot.playerRef].Position.Y / ScreenManager.GraphicsDevice.Viewport.Height));
+                                            ShockwavePosition = new Vector2(players[bot.playerRef].Position.X / ScreenManager.GraphicsDevice.Viewport.Width, players[bot.playerRef].Position.Y / ScreenManager.GraphicsDevice.Viewport.Height);
                                             ShockwaveDuration = 15.0f;
                                             showShockwave = true;
                                         }
                                     }
                                 }
                             }
-                            u++;
                         }
 
                         #endregion
@@ -466,10 +464,8 @@ namespace TheCollector
 
                         #region Players
 
-                        int t = -1;
                         foreach (Player p in players)
                         {
-                            t++;
                             // Friction pulls velocity toward zero. The dead zone below snaps small
                             // values to zero so the cart does not drift back and forth.
                             if (p.VelocityX < 0)
@@ -707,19 +703,19 @@ namespace TheCollector
                             // frame, and normal movement does not.
                             if (bSpeedUpTimer > 0)
                             {
-                                powerups[i].Position += new Vector2(0, (float)powerups[i].fallSpeed * 2 * elapsedTime);
+                                powerups[i].Position += new Vector2(0, powerups[i].fallSpeed * 2 * elapsedTime);
                                 powerups[i].Rotation += 0.2f * elapsedTime;
                                 acceptMove = false;
                             }
                             if (bSpeedDownTimer > 0)
                             {
-                                powerups[i].Position += new Vector2(0, (float)powerups[i].fallSpeed * 0.3f * elapsedTime);
+                                powerups[i].Position += new Vector2(0, powerups[i].fallSpeed * 0.3f * elapsedTime);
                                 powerups[i].Rotation += 0.01f * elapsedTime;
                                 acceptMove = false;
                             }
                             if (acceptMove)
                             {
-                                powerups[i].Position += new Vector2(0, (float)powerups[i].fallSpeed * elapsedTime);
+                                powerups[i].Position += new Vector2(0, powerups[i].fallSpeed * elapsedTime);
                                 powerups[i].Rotation += powerupRotateSpeed * elapsedTime;
                             }
 
@@ -1141,7 +1137,7 @@ namespace TheCollector
 
                                                     if (secondShock)
                                                     {
-                                                        ShockwavePosition = new Vector2(powerups[i].Position.X / (float)ScreenManager.GraphicsDevice.Viewport.Width, (float)(powerups[i].Position.Y / ScreenManager.GraphicsDevice.Viewport.Height));
+                                                        ShockwavePosition = new Vector2(powerups[i].Position.X / ScreenManager.GraphicsDevice.Viewport.Width, powerups[i].Position.Y / ScreenManager.GraphicsDevice.Viewport.Height);
                                                         ShockwaveDuration = 55.0f;
                                                         showShockwave = true;
                                                     }
@@ -1271,19 +1267,19 @@ namespace TheCollector
                             bool acceptMove = true;
                             if (bSpeedUpTimer > 0)
                             {
-                                debris[i].Position += new Vector2(0, (float)debris[i].fallSpeed * 2 * elapsedTime);
+                                debris[i].Position += new Vector2(0, debris[i].fallSpeed * 2 * elapsedTime);
                                 debris[i].Rotation += 0.2f * elapsedTime;
                                 acceptMove = false;
                             }
                             if (bSpeedDownTimer > 0)
                             {
-                                debris[i].Position += new Vector2(0, (float)debris[i].fallSpeed * 0.3f * elapsedTime);
+                                debris[i].Position += new Vector2(0, debris[i].fallSpeed * 0.3f * elapsedTime);
                                 debris[i].Rotation += 0.01f * elapsedTime;
                                 acceptMove = false;
                             }
                             if (acceptMove)
                             {
-                                debris[i].Position += new Vector2(0, (float)debris[i].fallSpeed * elapsedTime);
+                                debris[i].Position += new Vector2(0, debris[i].fallSpeed * elapsedTime);
                                 debris[i].Rotation += debrisRotateSpeed * elapsedTime;
                             }
 
@@ -1375,7 +1371,7 @@ namespace TheCollector
 
                                             if (secondShock)
                                             {
-                                                ShockwavePosition = new Vector2(debris[i].Position.X / (float)ScreenManager.GraphicsDevice.Viewport.Width, (float)(debris[i].Position.Y / ScreenManager.GraphicsDevice.Viewport.Height));
+                                                ShockwavePosition = new Vector2(debris[i].Position.X / ScreenManager.GraphicsDevice.Viewport.Width, debris[i].Position.Y / ScreenManager.GraphicsDevice.Viewport.Height);
                                                 ShockwaveDuration = 55.0f;
                                                 showShockwave = true;
                                             }
@@ -1415,8 +1411,6 @@ namespace TheCollector
                                 // On hard, cells move 0.4 per time unit and turn around once they
                                 // are more than 20 px from home.
                                 case TheCollector.game_difficulty.hard:
-                                    Double totalSec = gameTime.TotalGameTime.TotalSeconds;
-                                    double sinResult = Math.Sin(totalSec * 6f);
                                     if (cp.moveLeft)
                                     {
                                         cp.Position.X -= 0.4f * elapsedTime;
@@ -3073,10 +3067,10 @@ namespace TheCollector
             bots.Add(bot);
 
             cel = new PowerCel();
-            Vector2 pos1 = new Vector2((float)(38 * TheCollector.scale), (float)(435 * TheCollector.scale));
-            Vector2 pos2 = new Vector2((float)(325 * TheCollector.scale), (float)(435 * TheCollector.scale));
-            Vector2 pos3 = new Vector2((float)(438 * TheCollector.scale), (float)(435 * TheCollector.scale));
-            Vector2 pos4 = new Vector2((float)(741 * TheCollector.scale), (float)(435 * TheCollector.scale));
+            Vector2 pos1 = new Vector2(38 * TheCollector.scale, 435 * TheCollector.scale);
+            Vector2 pos2 = new Vector2(325 * TheCollector.scale, 435 * TheCollector.scale);
+            Vector2 pos3 = new Vector2(438 * TheCollector.scale, 435 * TheCollector.scale);
+            Vector2 pos4 = new Vector2(741 * TheCollector.scale, 435 * TheCollector.scale);
 
             bool createRed = false;
             bool createBlue = false;
@@ -3135,7 +3129,7 @@ namespace TheCollector
                             cel = new PowerCel();
                             cel.Position = vectors[0];
                             cel.homePosition = cel.Position;
-                            cel.moveLeft = (random.Next(0, 2) > 0) ? true : false;
+                            cel.moveLeft = random.Next(0, 2) > 0;
                             cel.Origin = new Vector2();
                             cel.CurrentColor = PowerCel.collector_colors.Green;
                             cel.FilledValue = setCelFilledValue();
@@ -3151,7 +3145,7 @@ namespace TheCollector
                             cel = new PowerCel();
                             cel.Position = vectors[1];
                             cel.homePosition = cel.Position;
-                            cel.moveLeft = (random.Next(0, 2) > 0) ? true : false;
+                            cel.moveLeft = random.Next(0, 2) > 0;
                             cel.Origin = new Vector2();
                             cel.CurrentColor = PowerCel.collector_colors.Red;
                             cel.FilledValue = setCelFilledValue();
@@ -3167,7 +3161,7 @@ namespace TheCollector
                             cel = new PowerCel();
                             cel.Position = vectors[2];
                             cel.homePosition = cel.Position;
-                            cel.moveLeft = (random.Next(0, 2) > 0) ? true : false;
+                            cel.moveLeft = random.Next(0, 2) > 0;
                             cel.Origin = new Vector2();
                             cel.CurrentColor = PowerCel.collector_colors.Blue;
                             cel.FilledValue = setCelFilledValue();
@@ -3183,7 +3177,7 @@ namespace TheCollector
                             cel = new PowerCel();
                             cel.Position = vectors[3];
                             cel.homePosition = cel.Position;
-                            cel.moveLeft = (random.Next(0, 2) > 0) ? true : false;
+                            cel.moveLeft = random.Next(0, 2) > 0;
                             cel.Origin = new Vector2();
                             cel.CurrentColor = PowerCel.collector_colors.Yellow;
                             cel.FilledValue = setCelFilledValue();
@@ -3880,7 +3874,7 @@ namespace TheCollector
                                 p.lastType = p.CurrentType;
                                 p.CurrentType = 0;
 
-                                ShockwavePosition = new Vector2(cp.Position.X / (float)ScreenManager.GraphicsDevice.Viewport.Width, (float)(cp.Position.Y / ScreenManager.GraphicsDevice.Viewport.Height));
+                                ShockwavePosition = new Vector2(cp.Position.X / ScreenManager.GraphicsDevice.Viewport.Width, cp.Position.Y / ScreenManager.GraphicsDevice.Viewport.Height);
                                 ShockwaveDuration = 15.0f;
                                 showShockwave = true;
                                 deposit = true;

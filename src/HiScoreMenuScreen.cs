@@ -237,7 +237,7 @@ namespace TheCollector
             // Roughly centres the header by assuming 12 pixels per character, with integer halving
             // of the length. For a 1280-wide screen and "Single player" (13 characters), 13 / 2 =
             // 6, so X = 640 - 72 = 568.
-            Vector2 position = new Vector2((float)((TheCollector.fullScreen.Width / 2) - ((MenuEntries[0].Text.Length / 2) * 12)), 40);
+            Vector2 position = new Vector2((TheCollector.fullScreen.Width / 2) - ((MenuEntries[0].Text.Length / 2) * 12), 40);
 
             // TransitionPosition squared shifts the header to the left, by up to 256 pixels while
             // transitioning on and up to 512 otherwise. A position of 0.5 gives 0.25, which is 64
@@ -293,7 +293,6 @@ namespace TheCollector
                                     if (name == data.PlayerName[i])
                                     {
                                         usedHighScoreNames.Add(data.PlayerName[i]);
-                                        int tempScore = data.Score[i];
                                         
                                         bSetColor = true;
 
@@ -318,7 +317,6 @@ namespace TheCollector
                                         if (name == data.PlayerName[i])
                                         {
                                             usedHighScoreNames.Add(data.PlayerName[i]);
-                                            int tempScore = data.Score[i];
 
                                             bSetColor = true;
 
