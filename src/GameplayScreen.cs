@@ -2152,20 +2152,20 @@ namespace TheCollector
                     {
                         case PowerCel.collector_colors.Blue:
                             spriteBatch.Draw(blueBoxTexture, new Rectangle((int)thisPos.X, (int)thisPos.Y, 75, 45),
-                                new Color(255, 255, 255, 255));
+                                Color.White);
                             break;
                         case PowerCel.collector_colors.Green:
 
                             spriteBatch.Draw(greenBoxTexture, new Rectangle((int)thisPos.X, (int)thisPos.Y, 75, 45),
-                                new Color(255, 255, 255, 255));
+                                Color.White);
                             break;
                         case PowerCel.collector_colors.Red:
                             spriteBatch.Draw(redBoxTexture, new Rectangle((int)thisPos.X, (int)thisPos.Y, 75, 45),
-                                new Color(255, 255, 255, 255));
+                                Color.White);
                             break;
                         case PowerCel.collector_colors.Yellow:
                             spriteBatch.Draw(yellowBoxTexture, new Rectangle((int)thisPos.X, (int)thisPos.Y, 75, 45),
-                                new Color(255, 255, 255, 255));
+                                Color.White);
                             break;
                     }
 

@@ -21,7 +21,7 @@ namespace TheCollector
     /// </summary>
     public class Particle
     {
-        public Color color = new Color(255, 255, 255, 255);
+        public Color color = Color.White;
         public Vector2 Position;
         public float Rotation;
         public float Speed;
