@@ -3132,7 +3132,7 @@ namespace TheCollector
                             cel.moveLeft = random.Next(0, 2) > 0;
                             cel.Origin = new Vector2();
                             cel.CurrentColor = PowerCel.collector_colors.Green;
-                            cel.FilledValue = setCelFilledValue();
+                            cel.FilledValue = getCelFilledValue();
                             powerCels.Add(cel);
 
                             createGreen = true;
@@ -3148,7 +3148,7 @@ namespace TheCollector
                             cel.moveLeft = random.Next(0, 2) > 0;
                             cel.Origin = new Vector2();
                             cel.CurrentColor = PowerCel.collector_colors.Red;
-                            cel.FilledValue = setCelFilledValue();
+                            cel.FilledValue = getCelFilledValue();
                             powerCels.Add(cel);
 
                             createRed = true;
@@ -3164,7 +3164,7 @@ namespace TheCollector
                             cel.moveLeft = random.Next(0, 2) > 0;
                             cel.Origin = new Vector2();
                             cel.CurrentColor = PowerCel.collector_colors.Blue;
-                            cel.FilledValue = setCelFilledValue();
+                            cel.FilledValue = getCelFilledValue();
                             powerCels.Add(cel);
 
                             createBlue = true;
@@ -3180,7 +3180,7 @@ namespace TheCollector
                             cel.moveLeft = random.Next(0, 2) > 0;
                             cel.Origin = new Vector2();
                             cel.CurrentColor = PowerCel.collector_colors.Yellow;
-                            cel.FilledValue = setCelFilledValue();
+                            cel.FilledValue = getCelFilledValue();
                             powerCels.Add(cel);
 
                             createYellow = true;
@@ -3285,7 +3285,7 @@ namespace TheCollector
         /// <summary>
         /// Charges needed to fill one cell, by mode and difficulty. Returns 0 for an unknown mode.
         /// </summary>
-        private int setCelFilledValue()
+        private int getCelFilledValue()
         {
             int retVal = 0;
             if (TheCollector.CurrentMultiplayerType == TheCollector.multiplayertype_None)
